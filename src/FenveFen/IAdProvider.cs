@@ -1,5 +1,6 @@
 using AdsInterop;
 using System;
+using GoogleMobileAds.Api;
 
 namespace FenveFen
 {

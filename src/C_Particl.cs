@@ -4,10 +4,10 @@ using UnityEngine;
 /// Scene singleton for star effects: one burst on this object plus three child bursts. Awake sets
 /// Instance, so callers must wait until Start or later.
 /// </summary>
-public class C_Particl2 : MonoBehaviour
+public class C_Particl : MonoBehaviour
 {
 
-	public static C_Particl2 Instance;
+	public static C_Particl Instance;
 
 	[SerializeField]GameObject StarPS_0;
 	[SerializeField]GameObject StarPS_1;
@@ -58,7 +58,7 @@ public class C_Particl2 : MonoBehaviour
 		/// Each star goes to the matching argument: pers to StarPS_0, pers1 to StarPS_1, pers2 to
 		/// StarPS_2. No argument may be null.
 		/// </summary>
-		public void f_Line_end_amim (GameObject pers, GameObject pers1, GameObject pers2 )
+		public void f_Line_end_amim3 (GameObject pers, GameObject pers1, GameObject pers2 )
 		{
 			StarPS_0.transform.position = new Vector2 (pers.transform.position.x, pers.transform.position.y);
 			StarPS_0.SetActive (true);
@@ -69,6 +69,19 @@ public class C_Particl2 : MonoBehaviour
 			StarPS_2.transform.position = new Vector2 (pers2.transform.position.x, pers2.transform.position.y);
 			StarPS_2.SetActive (true);
 			StarPS_2.GetComponent<ParticleSystem>().Play();
+		}
+
+		/// <summary>
+		/// The two-candy form: pers to StarPS_0 and pers1 to StarPS_1; StarPS_2 stays as it is.
+		/// </summary>
+		public void f_Line_end_amim2 (GameObject pers, GameObject pers1)
+		{
+			StarPS_0.transform.position = new Vector2 (pers.transform.position.x, pers.transform.position.y);
+			StarPS_0.SetActive (true);
+			StarPS_0.GetComponent<ParticleSystem>().Play();
+			StarPS_1.transform.position = new Vector2 (pers1.transform.position.x, pers1.transform.position.y);
+			StarPS_1.SetActive (true);
+			StarPS_1.GetComponent<ParticleSystem>().Play();
 		}
 
 
