@@ -166,6 +166,7 @@ public static class GameScenes
                 choose.zamokArray[i - 1] = zamok;
             }
             var reward = Make("candy" + (i + 1), level);
+            choose.rewardCandyArray[i] = reward;
             reward.AddComponent<SpriteRenderer>().sprite = MakeSprite("reward" + (i + 1));
             var rewardAnimator = reward.AddComponent<Animator>();
             var controller = reward.AddComponent<CandyRewardController>();
@@ -251,8 +252,9 @@ public static class GameScenes
         var stars = particles.AddComponent<C_Particl>();
         for (int i = 0; i < 3; i++) Set(stars, "StarPS_" + i, MakeParticles("StarPS_" + i, particles).gameObject);
 
-        var machine = Make("CandyMachine", null, 0, 0, 1);
-        machine.AddComponent<BoxCollider2D>().size = new Vector2(14, 10);
+        // The machine's base, below the glass: a tap there shakes the machine.
+        var machine = Make("CandyMachine", null, 0, -4.8f, 1);
+        machine.AddComponent<BoxCollider2D>().size = new Vector2(16, 0.4f);
         var hammer = machine.AddComponent<molootok>();
         hammer.candys = allCandys;
         hammer.part1 = MakeParticles("Hammer1", machine);
@@ -291,6 +293,11 @@ public static class GameScenes
             tut.candyStopPoint = candyStop;
             tut.help = MakeButton("help", tut.CandyConnectCheker, withFill: true, x: -8, y: -4);
             tut.mix = MakeButton("mix", tut.SortCandys, withFill: true, x: -6, y: -4);
+            foreach (var locked in new[] { tut.help, tut.mix })
+            {
+                locked.interactable = false;
+                locked.transform.GetChild(0).GetComponent<Image>().fillAmount = 1;
+            }
             tut.candySize = 1;
             tut.selectDistance = 3;
             tut.accelerometerMaxForce = 1;
@@ -340,6 +347,9 @@ public static class GameScenes
         }
     }
 
+    /// <summary>The candies' linear drag: with no tilt they come to rest soon after the hat closes.</summary>
+    public const float CandyDrag = 10;
+
     /// <summary>A candy template: tagged with its kind, named kind0 so that clones are renamed by
     /// index, with a collider, a body and three child sprites (body, glow, selection ring).</summary>
     static GameObject CandyPrefab(string kind, GameObject selection, float x)
@@ -348,7 +358,7 @@ public static class GameScenes
         candy.tag = kind;
         candy.AddComponent<SpriteRenderer>().sprite = MakeSprite(kind);
         candy.AddComponent<CircleCollider2D>().radius = 0.5f;
-        candy.AddComponent<Rigidbody2D>();
+        candy.AddComponent<Rigidbody2D>().drag = CandyDrag;
         candy.AddComponent<CandyScript>().particles = selection;
         Make("body", candy).AddComponent<SpriteRenderer>();
         Make("glow", candy).AddComponent<SpriteRenderer>().enabled = false;

@@ -74,13 +74,17 @@ public static class Program
         if (problem != null) Console.WriteLine(problem);
     }
 
-    /// <summary>What the player would see and hear: the scene, its texts, the saved progress and the
-    /// sounds played since the last show.</summary>
+    /// <summary>What the player would see and hear: the scene, its texts, the candies in a machine,
+    /// the saved progress and the sounds played since the last show.</summary>
     static void Show()
     {
         Console.WriteLine("scene: " + SceneManager.GetActiveScene().name + (C_manager_kandi.Inst.hardMode ? " (hard)" : " (easy)"));
         foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
             Console.WriteLine("text " + text.name + ": " + text.text);
+        var candies = GameObject.Find("allCandys");
+        if (candies != null)
+            Console.WriteLine("candies: " + string.Join(" ", Enumerable.Range(0, candies.transform.childCount).Select(i => candies.transform.GetChild(i))
+                .Select(c => c.name + c.position.ToString())));
         var saved = Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
         Console.WriteLine("saved: " + (File.Exists(saved) ? string.Join(" ", File.ReadAllLines(saved)) : "nothing"));
         Console.WriteLine("sounds: " + string.Join(" ", Host.Sounds.Skip(soundsShown)));

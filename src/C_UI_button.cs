@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Button handler that returns to the scene named "menu".
+/// Button handler that returns to the main menu scene.
 /// </summary>
 public class C_UI_button : MonoBehaviour
 {
@@ -21,6 +21,6 @@ public class C_UI_button : MonoBehaviour
 	public void f_go_menu ()
 	{
 		// The scene is named by string, so it must be listed in the build settings.
-		Application.LoadLevel ("menu");
+		Application.LoadLevel ("MainMenu");
 	}
 }

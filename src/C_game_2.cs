@@ -78,7 +78,7 @@ public class C_game_2 : MonoBehaviour
 				}
 				if (hit.collider.gameObject.name == "exit")
 				{
-					SceneManager.LoadScene ("menu");
+					SceneManager.LoadScene ("MainMenu");
 				}
 			}
 		}

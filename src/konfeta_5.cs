@@ -14,9 +14,10 @@ public class konfeta_5 : MonoBehaviour {
 	}
 	void OnMouseEnter()
 	{
-		// Dragging with the left button held reports the candy to C_Particle_5; no line is drawn,
-		// unlike konfeta_2.
+		// Dragging with the left button held hands the candy to C_torg_mat_5, as konfeta_2 does
+		// for C_torg_mat_2, and shows a burst on it.
 		if (Input.GetMouseButton (0)) {
+			C_torg_mat_5.Instance.LineCreation3(gameObject);
 			C_Particle_5.Instance.digit_down(gameObject);
 		}
 	}

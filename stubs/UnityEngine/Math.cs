@@ -177,6 +177,6 @@ namespace UnityEngine
 
     static class Format
     {
-        public static string F(float f, string format = "F1") => f.ToString(format, CultureInfo.InvariantCulture);
+        public static string F(float f, string format = "F2") => f.ToString(format, CultureInfo.InvariantCulture);
     }
 }

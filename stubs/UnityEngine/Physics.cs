@@ -14,6 +14,8 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public float mass = 1;
+        /// <summary>Linear drag, as a scene sets it on a body: 0 keeps the velocity, more slows it.</summary>
+        public float drag;
         public Vector2 velocity;
         public RigidbodyConstraints2D constraints;
         public CollisionDetectionMode2D collisionDetectionMode;
@@ -191,7 +193,7 @@ namespace UnityEngine
             {
                 if (!rb.isKinematic)
                 {
-                    var v = rb.velocity + (gravity + rb.force / rb.mass) * dt + rb.impulse / rb.mass;
+                    var v = (rb.velocity + (gravity + rb.force / rb.mass) * dt + rb.impulse / rb.mass) / (1 + dt * rb.drag);
                     if ((rb.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0;
                     if ((rb.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
                     rb.velocity = v;
