@@ -131,7 +131,7 @@ public class ChooseLocation : MonoBehaviour
                     k -= 1;
                 }
                 // A replayed win returns the row to the level that was replayed.
-                StartCoroutine(MoveToTarget(new Vector3(0, 0, 0), new Vector3(k * (-6), 0, 0), 0.75f));
+                StartCoroutine(MoveToTarget(new Vector3(0, 0, 0), new Vector3((C_manager_kandi.Inst.lastOpenedCandymat - 1) * (-6), 0, 0), 0.75f));
                 // The replay flag is cleared so that the next visit does not count as a replay.
                 C_manager_kandi.Inst.levelSecondPlay = false;
                 reWinLevel = true;

@@ -35,6 +35,20 @@ public abstract class GameTest : IDisposable
     /// <summary>The sounds played from the given index on.</summary>
     protected static string[] SoundsFrom(int index) => Host.Sounds.Skip(index).ToArray();
 
+    /// <summary>Loads a scene and runs its first frame, in which the scripts start.</summary>
+    protected void Open(string scene)
+    {
+        Host.LoadScene(scene);
+        Host.Frame(player.FrameTime);
+    }
+
+    /// <summary>Runs frames until the condition holds; false if it never did within the time.</summary>
+    protected bool WaitFor(Func<bool> condition, float seconds = 30)
+    {
+        for (float t = 0; t < seconds && !condition(); t += player.FrameTime) Host.Frame(player.FrameTime);
+        return condition();
+    }
+
     protected static void NoScriptErrors() => Assert.Empty(Host.Errors);
 
     /// <summary>Starts a scene built by a test itself, as a scene file would make it.</summary>
