@@ -54,7 +54,7 @@ public class C_torg_tut : MonoBehaviour
     bool godMode = false;
     bool lineBetween3and1 = false;
     int[] candyTypeCount = new int[9];
-    int[] forCheckPairRepeat = new int[50];
+    int[] forCheckPairRepeat = new int[4096];
     bool wasTap = false;
     bool firstCandyDestroy = true;
     bool CR_running = false;
@@ -922,8 +922,8 @@ public class C_torg_tut : MonoBehaviour
                             {
                                 // Triples are de-duplicated by the sum of their indices. Different
                                 // triples with the same sum also count as repeats, so some are
-                                // left out. forCheckPairRepeat holds 50 entries and arrayForHelp3
-                                // 100 rows; more matches than that throw.
+                                // left out. forCheckPairRepeat holds a key for every candidate
+                                // among up to 20 candies; arrayForHelp3 takes one row per sum.
                                 forCheckPairRepeat[_i] = i + j + k;
                                 _i++;
 
@@ -1241,11 +1241,11 @@ public class C_torg_tut : MonoBehaviour
             newTransf[randomIndex] = temp;
         }
 
+        // The places are read before any candy moves, so each candy takes another's place.
+        Vector3[] places = Array.ConvertAll(newTransf, t => t.position);
         for(int i = 0;i < allCandys.transform.childCount; i++)
         {
-            // newTransf holds references to the same transforms being moved, so a position read
-            // later may already have been overwritten earlier in this loop.
-            allCandys.transform.GetChild(i).position = newTransf[i].position;
+            allCandys.transform.GetChild(i).position = places[i];
         }
        
         AudioController.PlaySound("glass" + UnityEngine.Random.Range(1, 6).ToString());

@@ -12,11 +12,11 @@ public class CandyHelperScript : MonoBehaviour
 {
     int[] candyTypeCount = new int[9];
 
-    int[] forCheckPairRepeat = new int[50];
+    int[] forCheckPairRepeat = new int[4096];
 
     /// <summary>
-    /// Fixed capacities: at most 100 pairs or triples are stored and 50 triple keys recorded; more
-    /// matches than that overrun the arrays.
+    /// Fixed capacities: at most 100 pairs or triples are stored, and a triple key is recorded for
+    /// every candidate among up to 20 candies.
     /// </summary>
     GameObject[,] arrayForHelp2 = new GameObject[100, 2];
     GameObject[,] arrayForHelp3 = new GameObject[100, 3];

@@ -40,10 +40,11 @@ public class CandyMixScript : MonoBehaviour
             array[r] = tmp;
         }
 
-        //position
+        //position, read before any candy moves
+        Vector3[] places = System.Array.ConvertAll(array, t => t.position);
         for (int i = 0; i < C_torg_man_1.Instance.allCandys.transform.childCount; i++)
         {
-            C_torg_man_1.Instance.allCandys.transform.GetChild(i).position = array[i].position;
+            C_torg_man_1.Instance.allCandys.transform.GetChild(i).position = places[i];
         }
   
         cdCour = ShakerCD(2f, gameObject.GetComponent<Button>());

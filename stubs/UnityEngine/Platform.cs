@@ -79,7 +79,7 @@ namespace UnityEngine
         public static void LogException(Exception e)
         {
             Runtime.errors.Add(e);
-            Console.WriteLine(e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').FirstOrDefault()?.Trim());
+            Console.WriteLine(e.GetType().Name + ": " + e.Message + " " + e.StackTrace?.Split('\n').FirstOrDefault(l => !l.Contains(" System.") && !l.Contains(" UnityEngine."))?.Trim());
         }
     }
 
