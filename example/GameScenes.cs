@@ -269,6 +269,17 @@ public static class GameScenes
         progress.fillAmount = 0;
         var bubles = MakeParticles("Bubbles");
 
+        // The fields both controllers have, set by name as the scene file would.
+        var fields = new (string, object)[]
+        {
+            ("tube", tube), ("hat", hat), ("line1", lines[0]), ("line2", lines[1]), ("reseter", reseter),
+            ("candysSpawner1", prefabs), ("blocker", blocker), ("lvlRevard", reward), ("allCandys", allCandys),
+            ("starToProgress", starToProgress), ("starToProgressEffect", starEffect), ("hatStopPoint", hatStop),
+            ("candyStopPoint", candyStop), ("candySize", 1f), ("selectDistance", 3f), ("countHelps", 3),
+            ("candysDel", candysDel), ("timer1", timer), ("needPairs", needPairs), ("progress", progress), ("bubles", bubles),
+        };
+        foreach (var (field, value) in fields) Set(script, field, value);
+
         if (script is C_torg_tut tut)
         {
             tut.phone = Make("Phone");
@@ -277,20 +288,7 @@ public static class GameScenes
             tut.hand.AddComponent<SpriteRenderer>();
             tut.hand.SetActive(false);
             tut.handHelper = Make("HandHelper");
-            Set(tut, "tube", tube);
-            Set(tut, "hat", hat);
-            Set(tut, "line1", lines[0]);
-            Set(tut, "line2", lines[1]);
-            tut.reseter = reseter;
-            tut.candysSpawner1 = prefabs;
-            tut.blocker = blocker;
-            tut.lvlRevard = reward;
-            tut.allCandys = allCandys;
-            tut.starToProgress = starToProgress;
-            tut.starToProgressEffect = starEffect;
             tut.star = starCanvas;
-            tut.hatStopPoint = hatStop;
-            tut.candyStopPoint = candyStop;
             tut.help = MakeButton("help", tut.CandyConnectCheker, withFill: true, x: -8, y: -4);
             tut.mix = MakeButton("mix", tut.SortCandys, withFill: true, x: -6, y: -4);
             foreach (var locked in new[] { tut.help, tut.mix })
@@ -298,39 +296,13 @@ public static class GameScenes
                 locked.interactable = false;
                 locked.transform.GetChild(0).GetComponent<Image>().fillAmount = 1;
             }
-            tut.candySize = 1;
-            tut.selectDistance = 3;
             tut.accelerometerMaxForce = 1;
             tut.candyPairsForFinish = 12;
-            tut.countHelps = 3;
-            tut.candysDel = candysDel;
-            tut.timer1 = timer;
-            tut.needPairs = needPairs;
-            tut.progress = progress;
-            tut.bubles = bubles;
         }
         else
         {
             var man = (C_torg_man_1)script;
-            man.selectDistance = 3;
-            Set(man, "tube", tube);
-            Set(man, "hat", hat);
-            Set(man, "line1", lines[0]);
-            Set(man, "line2", lines[1]);
-            man.reseter = reseter;
-            man.candysSpawner1 = prefabs;
-            man.blocker = blocker;
-            man.lvlRevard = reward;
-            man.allCandys = allCandys;
-            man.candysDel = candysDel;
-            man.timer1 = timer;
-            man.candySize = 1;
-            man.starToProgress = starToProgress;
-            man.starToProgressEffect = starEffect;
             man.starCanvas = starCanvas;
-            man.hatStopPoint = hatStop;
-            man.candyStopPoint = candyStop;
-            man.needPairs = needPairs;
             man.mixCandys = MakeButton("mix", null, withFill: true, x: -6, y: -4);
             var mix = man.mixCandys.gameObject.AddComponent<CandyMixScript>();
             man.mixCandys.onClick.AddListener(mix.SortCandys);
@@ -341,9 +313,6 @@ public static class GameScenes
             man.startSpawnCandysCount = 10;
             man.minCandysCountForReload = 6;
             man.candyPairsForFinish = 6;
-            man.progress = progress;
-            man.bubles = bubles;
-            man.countHelps = 3;
         }
     }
 

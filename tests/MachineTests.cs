@@ -169,14 +169,20 @@ public class MachineTests : GameTest
         Assert.Equal(0, PlayerPrefs.GetInt("Torg_mat_3Easy"));
     }
 
+    /// <summary>Two candies of one kind and one of another; the rest are parked out of the way.</summary>
+    static (GameObject, GameObject, GameObject) TwoOfAKindAndAnother()
+    {
+        var kinds = Candies.GroupBy(c => c.tag).OrderByDescending(g => g.Count()).ToArray();
+        foreach (var c in Candies) Place(c, 8, 4);
+        return (kinds[0].ElementAt(0), kinds[0].ElementAt(1), kinds[1].First());
+    }
+
     [Fact]
     public void LineHitNeedsTheSameKind_NothingOfAnotherKindBetween_AndCloseEnough()
     {
         OpenMachine("Torg_mat_2");
         var machine = C_torg_man_1.Instance;
-        var kinds = Candies.GroupBy(c => c.tag).OrderByDescending(g => g.Count()).ToArray();
-        GameObject a = kinds[0].ElementAt(0), b = kinds[0].ElementAt(1), other = kinds[1].First();
-        foreach (var c in Candies) Place(c, 8, 4);
+        var (a, b, other) = TwoOfAKindAndAnother();
         Place(a, -1, 0);
         Place(b, 1, 0);
         Place(other, 0, 0);
@@ -193,9 +199,7 @@ public class MachineTests : GameTest
     public void EveryFifthWrongKindOrTooFarLinkSaysWhy()
     {
         OpenMachine("Torg_mat_2");
-        var kinds = Candies.GroupBy(c => c.tag).OrderByDescending(g => g.Count()).ToArray();
-        GameObject a = kinds[0].ElementAt(0), b = kinds[0].ElementAt(1), other = kinds[1].First();
-        foreach (var c in Candies) Place(c, 8, 4);
+        var (a, b, other) = TwoOfAKindAndAnother();
         Place(a, -3, 0);
         Place(other, 0, 2);
         Place(b, 2, 0);
