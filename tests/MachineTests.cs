@@ -225,16 +225,20 @@ public class MachineTests : GameTest
     {
         OpenMachine("Torg_mat_2");
         var machine = C_torg_man_1.Instance;
-        foreach (var c in Candies.Skip(machine.minCandysCountForReload)) Object.Destroy(c);
-        player.Wait(8);
-        Assert.Equal(machine.minCandysCountForReload, Candies.Length);
+        int min = machine.minCandysCountForReload;
+        foreach (var c in Candies.Skip(min)) Object.Destroy(c);
+        Assert.True(WaitFor(() => Time.time > 10.5f));
+        Assert.Equal(min, Candies.Length);
 
+        // Reload looks every 8 s from 10 s: at 18 s the hint still runs, at 26 s it is over. New
+        // candies drop in 5 s after a reload starts, once the tube is in and the hat open.
         Object.Destroy(Candies[0]);
+        Assert.True(WaitFor(() => Time.time > 17));
         player.Click("help");
-        player.Wait(2);
-        Assert.Equal(machine.minCandysCountForReload - 1, Candies.Length);
-        Assert.True(WaitFor(() => Candies.Length > machine.minCandysCountForReload, 16));
-        Assert.Equal(machine.minCandysCountForReload - 1 + machine.reloadCandysCount, Candies.Length);
+        Assert.True(WaitFor(() => Time.time > 25.5f));
+        Assert.Equal(min - 1, Candies.Length);
+        Assert.True(WaitFor(() => Candies.Length > min, 7));
+        Assert.Equal(min - 1 + machine.reloadCandysCount, Candies.Length);
     }
 
     [Fact]
