@@ -67,7 +67,7 @@ namespace UnityEngine
             list.Add((method, time));
         }
 
-        /// <summary>Destroys every object, persistent ones too, and clears scenes, time and input.</summary>
+        /// <summary>Destroys every object, persistent ones too, and clears scenes, time, input and the screen.</summary>
         public static void Reset()
         {
             Runtime.Reset();
@@ -79,6 +79,10 @@ namespace UnityEngine
             Input.previousKeys.Clear();
             Input.mouse = Vector3.zero;
             Input.acceleration = Vector3.zero;
+            Input.gyro.attitude = Quaternion.identity;
+            Input.deviceOrientation = DeviceOrientation.Unknown;
+            Screen.SetResolution(1920, 1080, true);
+            GUI.color = Color.white;
             Physics2D.gravity = new Vector2(0, -9.81f);
             Random.InitState(0);
         }
