@@ -60,12 +60,7 @@ public class C_Particl : MonoBehaviour
 		/// </summary>
 		public void f_Line_end_amim3 (GameObject pers, GameObject pers1, GameObject pers2 )
 		{
-			StarPS_0.transform.position = new Vector2 (pers.transform.position.x, pers.transform.position.y);
-			StarPS_0.SetActive (true);
-			StarPS_0.GetComponent<ParticleSystem>().Play();
-			StarPS_1.transform.position = new Vector2 (pers1.transform.position.x, pers1.transform.position.y);
-			StarPS_1.SetActive (true);
-			StarPS_1.GetComponent<ParticleSystem>().Play();
+			f_Line_end_amim2 (pers, pers1);
 			StarPS_2.transform.position = new Vector2 (pers2.transform.position.x, pers2.transform.position.y);
 			StarPS_2.SetActive (true);
 			StarPS_2.GetComponent<ParticleSystem>().Play();

@@ -87,8 +87,8 @@ namespace UnityEngine
             if (activeSelfValue == value) return;
             bool was = activeInHierarchy;
             activeSelfValue = value;
-            if (was && !activeInHierarchy) Runtime.OnDeactivated(this);
-            if (!was && activeInHierarchy) Runtime.OnActivated(this);
+            if (was && !activeInHierarchy) Runtime.OnDeactivated();
+            if (!was && activeInHierarchy) Runtime.OnActivated();
         }
 
         public T GetComponent<T>() => (T)(object)components.FirstOrDefault(c => c is T && !c.destroyed);
@@ -120,7 +120,7 @@ namespace UnityEngine
 
         /// <summary>The first active object with this name.</summary>
         public static GameObject Find(string name) =>
-            Runtime.objects.FirstOrDefault(g => g.name == name && !g.isPrefab && g.activeInHierarchy && g);
+            Runtime.objects.FirstOrDefault(g => g.name == name && !g.isPrefab && g.activeInHierarchy);
 
         public void SendMessage(string methodName) => Runtime.Send(this, methodName, null, true);
     }

@@ -88,12 +88,12 @@ namespace UnityEngine
             }
         }
 
-        internal static void OnActivated(GameObject go)
+        internal static void OnActivated()
         {
             if (!building) AwakePending();
         }
 
-        internal static void OnDeactivated(GameObject go) =>
+        internal static void OnDeactivated() =>
             coroutines.RemoveAll(c => !c.owner || !c.owner.gameObject.activeInHierarchy);
 
         // ---- Instantiate ----
