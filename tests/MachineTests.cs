@@ -130,6 +130,7 @@ public class MachineTests : GameTest
         var rows = Rows(2);
         Link(rows[0]);
         Assert.All(rows[0], c => Assert.True(c == null));
+        Assert.True(GameObject.Find("StarPS_1").GetComponent<ParticleSystem>().isPlaying);
         Assert.Equal("Уничтожено: 1", Text("CandysDel"));
         Assert.Equal(new[] { "shariki_vmeste", "hp-8" }, Host.Sounds.Where(s => s == "shariki_vmeste" || s == "hp-8").Take(2));
         player.Wait(0.6f);
