@@ -242,9 +242,14 @@ public static class GameScenes
         Make("StarTarget", starCanvas);
 
         var tube = Make("Tube", null, 0, TubeIn);
+        // The glass: the hat is its lid and moves with it; the side walls' inner faces are at x -5 and 5.
         var hat = Make("Hat", null, 0, 6);
+        hat.AddComponent<BoxCollider2D>().size = new Vector2(10, 1);
+        foreach (var side in new[] { -1, 1 })
+            Make(side < 0 ? "WallLeft" : "WallRight", null, 5.5f * side, 4, 1).AddComponent<BoxCollider2D>().size = new Vector2(1, 17.8f);
         var hatStop = Make("HatStopPoint", null, 0, 6).transform;
-        var candyStop = Make("CandyStopPoint", null, 0, 3).transform;
+        // The tutorial's candies drop less than 4 units to the floor, so its tilt step needs a tilt.
+        var candyStop = Make("CandyStopPoint", null, 0, tutorial ? -1.5f : 3).transform;
 
         var particles = Make("Particles");
         particles.AddComponent<Renderer>();
@@ -252,7 +257,7 @@ public static class GameScenes
         var stars = particles.AddComponent<C_Particl>();
         for (int i = 0; i < 3; i++) Set(stars, "StarPS_" + i, MakeParticles("StarPS_" + i, particles).gameObject);
 
-        // The machine's base, below the glass: a tap there shakes the machine.
+        // The machine's base, the glass's floor: a tap there shakes the machine.
         var machine = Make("CandyMachine", null, 0, -4.8f, 1);
         machine.AddComponent<BoxCollider2D>().size = new Vector2(16, 0.4f);
         var hammer = machine.AddComponent<molootok>();
@@ -311,13 +316,13 @@ public static class GameScenes
             man.helpCandys.onClick.AddListener(help.CandyConnectCheker);
             man.reloadCandysCount = 10;
             man.startSpawnCandysCount = 10;
-            man.minCandysCountForReload = 6;
+            man.minCandysCountForReload = 19;
             man.candyPairsForFinish = 6;
         }
     }
 
     /// <summary>The candies' linear drag: with no tilt they come to rest soon after the hat closes.</summary>
-    public const float CandyDrag = 10;
+    public const float CandyDrag = 1;
 
     /// <summary>A candy template: tagged with its kind, named kind0 so that clones are renamed by
     /// index, with a collider, a body and three child sprites (body, glow, selection ring).</summary>

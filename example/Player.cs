@@ -34,8 +34,7 @@ public class Player
         MoveTo(x, y);
         Host.SetMouseButton(0, true);
         Wait(0.1f);
-        Host.SetMouseButton(0, false);
-        Host.Frame(FrameTime);
+        Release();
     }
 
     /// <summary>Presses at the first point, moves to the second a step a frame and lets go.</summary>
@@ -50,7 +49,16 @@ public class Player
             MoveTo(x1 + (x2 - x1) * i / steps, y1 + (y2 - y1) * i / steps);
             Host.Frame(FrameTime);
         }
+        Release();
+    }
+
+    /// <summary>Lets go, then lifts the finger off the screen: a touch screen has no pointer that
+    /// stays over a candy, so the next touch enters whatever is under it.</summary>
+    void Release()
+    {
         Host.SetMouseButton(0, false);
+        Host.Frame(FrameTime);
+        Host.SetMousePosition(new Vector3(-10000, -10000, 0));
         Host.Frame(FrameTime);
     }
 

@@ -69,22 +69,32 @@ public static class Program
         return true;
     }
 
+    static bool Shown(Transform sprite)
+    {
+        var renderer = sprite.GetComponent<SpriteRenderer>();
+        return renderer.enabled && renderer.color.a > 0;
+    }
+
     static void Report(string problem)
     {
         if (problem != null) Console.WriteLine(problem);
     }
 
-    /// <summary>What the player would see and hear: the scene, its texts, the candies in a machine,
-    /// the saved progress and the sounds played since the last show.</summary>
+    /// <summary>What the player would see and hear: the scene, its texts, the candies in a machine
+    /// (a * after one whose glow or ring is shown), the link lines drawn, the saved progress and the
+    /// sounds played since the last show.</summary>
     static void Show()
     {
-        Console.WriteLine("scene: " + SceneManager.GetActiveScene().name + (C_manager_kandi.Inst.hardMode ? " (hard)" : " (easy)"));
+        Console.WriteLine("scene: " + SceneManager.GetActiveScene().name + (C_manager_kandi.Inst.hardMode ? " (hard)" : " (easy)")
+            + (C_manager_kandi.Inst.lowGraphen ? ", low graphics" : ""));
         foreach (var text in UnityEngine.Object.FindObjectsOfType<Text>())
             Console.WriteLine("text " + text.name + ": " + text.text);
         var candies = GameObject.Find("allCandys");
         if (candies != null)
             Console.WriteLine("candies: " + string.Join(" ", Enumerable.Range(0, candies.transform.childCount).Select(i => candies.transform.GetChild(i))
-                .Select(c => c.name + c.position.ToString())));
+                .Select(c => c.name + (Shown(c.GetChild(1)) || Shown(c.GetChild(2)) ? "*" : "") + c.position.ToString())));
+        foreach (var line in UnityEngine.Object.FindObjectsOfType<LineRenderer>().Where(l => l.GetPosition(0) != l.GetPosition(1)))
+            Console.WriteLine("line " + line.name + ": " + line.GetPosition(0) + " - " + line.GetPosition(1));
         var saved = Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
         Console.WriteLine("saved: " + (File.Exists(saved) ? string.Join(" ", File.ReadAllLines(saved)) : "nothing"));
         Console.WriteLine("sounds: " + string.Join(" ", Host.Sounds.Skip(soundsShown)));

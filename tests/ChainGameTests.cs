@@ -51,11 +51,11 @@ public class ChainGameTests : GameTest
     }).ToArray();
 
     /// <summary>Puts the candies of one kind (kind0, kind1, ...) in a row on y = 0 from x = -3,
-    /// 1.5 apart, and every other candy out of the way along y = 4.</summary>
+    /// 1.5 apart, and every other candy out of the way in two rows above, none touching another.</summary>
     static GameObject[] Row(string kind, int count)
     {
         var all = UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Select(r => r.gameObject).ToList();
-        for (int i = 0; i < all.Count; i++) all[i].transform.position = new Vector3(-9 + 0.6f * i, 4, 0);
+        for (int i = 0; i < all.Count; i++) all[i].transform.position = new Vector3(-8 + 1.1f * (i % 15), 3 + 1.5f * (i / 15), 0);
         var row = Enumerable.Range(0, count).Select(i => GameObject.Find(kind + i)).ToArray();
         for (int i = 0; i < count; i++) row[i].transform.position = new Vector3(-3 + 1.5f * i, 0, 0);
         return row;
@@ -149,7 +149,7 @@ public class ChainGameTests : GameTest
         ChainGame<C_torg_mat_5, konfeta_5, C_Particle_5>(5);
         var row = Row("kot", 3);
         player.Drag(-3, 0, 0, 0);
-        player.Drag(0, 0, -1.5f, 0);   // back onto kot1
+        player.Drag(0, 0.8f, -1.5f, 0);   // a new touch beside kot2, back onto kot1
         Assert.Equal(1, Alpha(row[0]));
         Assert.Equal(0, Alpha(row[1]));
         Assert.Equal(1, Alpha(row[2]));

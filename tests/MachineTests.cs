@@ -24,20 +24,24 @@ public class MachineTests : GameTest
         candy.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
     }
 
-    /// <summary>Puts the candies in rows, a kind a row, and parks the ones left over at the bottom.</summary>
+    /// <summary>Lays the candies side by side on the glass's floor, in as many layers as they need.</summary>
+    static void Park(GameObject[] candies)
+    {
+        for (int i = 0; i < candies.Length; i++) Place(candies[i], -4.4f + 1.1f * (i % 9), -4.1f + 1.1f * (i / 9));
+    }
+
+    /// <summary>Puts the candies in rows, a kind a row, three rows side by side in the glass from
+    /// the top, and parks the ones left over on the floor.</summary>
     static GameObject[][] Rows(int size)
     {
         var rows = Candies.GroupBy(c => c.tag).SelectMany(g => g.Select((c, i) => (c, i / size)).GroupBy(p => (g.Key, p.Item2)))
             .Select(r => r.Select(p => p.c).ToArray()).ToArray();
-        int row = 0, parked = 0;
-        foreach (var r in rows)
-        {
-            if (r.Length < size) { foreach (var c in r) Place(c, -7 + 1.2f * parked++, -4); continue; }
-            for (int i = 0; i < size; i++) Place(r[i], -1.2f + 1.2f * i, 3 - 1.3f * row);
-            row++;
-        }
+        var full = rows.Where(r => r.Length == size).ToArray();
+        for (int row = 0; row < full.Length; row++)
+            for (int i = 0; i < size; i++) Place(full[row][i], -4.5f + 3.3f * (row % 3) + 1.1f * i, 4.5f - 1.3f * (row / 3));
+        Park(rows.Where(r => r.Length < size).SelectMany(r => r).ToArray());
         Host.Frame(1 / 60f);
-        return rows.Where(r => r.Length == size).ToArray();
+        return full;
     }
 
     /// <summary>Drags from the first candy of a row over the others to the last.</summary>
@@ -71,7 +75,7 @@ public class MachineTests : GameTest
             player.Wait(0.5f);
             if (tut.phone.activeSelf)
             {
-                player.Tilt(0, -0.5f);
+                player.Tilt(-1, 0);
                 Assert.True(WaitFor(() => !tut.phone.activeSelf, 3));
                 player.Tilt(0, 0);
             }
@@ -110,7 +114,7 @@ public class MachineTests : GameTest
         Open("Torg_mat_1");
         var tut = C_torg_tut.Instance;
         Assert.True(WaitFor(() => Candies.Length > 0 && tut.gravityForAccelerometer, 10));
-        player.Tilt(0, -0.5f);
+        player.Tilt(-1, 0);
         Assert.True(WaitFor(() => tut.hand.activeSelf, 5));
         player.Tilt(0, 0);
         var kot = Object.Instantiate(tut.candysSpawner1[1]);
@@ -170,11 +174,11 @@ public class MachineTests : GameTest
         Assert.Equal(0, PlayerPrefs.GetInt("Torg_mat_3Easy"));
     }
 
-    /// <summary>Two candies of one kind and one of another; the rest are parked out of the way.</summary>
+    /// <summary>Two candies of one kind and one of another; all are parked on the floor first.</summary>
     static (GameObject, GameObject, GameObject) TwoOfAKindAndAnother()
     {
         var kinds = Candies.GroupBy(c => c.tag).OrderByDescending(g => g.Count()).ToArray();
-        foreach (var c in Candies) Place(c, 8, 4);
+        Park(Candies);
         return (kinds[0].ElementAt(0), kinds[0].ElementAt(1), kinds[1].First());
     }
 
@@ -247,8 +251,7 @@ public class MachineTests : GameTest
     {
         OpenMachine("Torg_mat_2");
         var before = Candies.ToDictionary(c => c, c => c.transform.position);
-        foreach (var c in Candies) Place(c, before[c].x, before[c].y);
-        player.Click("mix");
+        Button("mix").onClick.Invoke();   // no frame yet, so the heap has not moved on
         var after = Candies.ToDictionary(c => c, c => c.transform.position);
         Assert.Equal(before.Values.OrderBy(p => p.x).ThenBy(p => p.y), after.Values.OrderBy(p => p.x).ThenBy(p => p.y));
         Assert.Contains(before.Keys, c => before[c] != after[c]);

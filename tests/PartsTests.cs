@@ -115,6 +115,8 @@ public class PartsTests : GameTest
         {
             // The box is x -8..9, y -5..15.5.
             candies = new[] { Candy("kot", "right", 8.5f, 1), Candy("kot", "left", -8.5f, 1), Candy("kot", "top", 1, 15), Candy("kot", "bottom", 1, -5.5f) };
+            // Kinematic, so that the two put back at the origin are not pushed apart there.
+            foreach (var candy in candies) candy.GetComponent<Rigidbody2D>().isKinematic = true;
         });
         player.Wait(0.05f);
         Near(new Vector3(8.5f, 1, 0), candies[0].transform.position);
@@ -192,13 +194,13 @@ public class PartsTests : GameTest
     }
 
     [Fact]
-    public void LdinaCatchesATouchingBody_PullsItIn_ThrowsItOutAtFiveSeconds()
+    public void LdinaCatchesATouchingBody_HoldsItAgainstItself_ThrowsItOutAtFiveSeconds()
     {
         Physics2D.gravity = Vector2.zero;
         var holder = Ldina();
         var ball = Body("ball", 2.8f, 1);
         player.Wait(1);
-        Near(new Vector3(2, 1, 0), ball.transform.position);
+        Near(new Vector3(3, 1, 0), ball.transform.position);   // pulled in, and held at the holder's edge
         Assert.Equal(Vector2.zero, ball.velocity);
         player.Wait(4.2f);
         Assert.False(holder.enabled);

@@ -1,6 +1,11 @@
 // Stand-in for Unity's physics (UnityEngine): plain 2D bodies that move under gravity and forces
-// each fixed step with no collision response, circle and box colliders for point tests, line casts
-// and ray casts, trigger and collision messages, and the 3D BoxCollider that mouse messages see.
+// each fixed step, with a plain collision response: enabled, non-trigger circles and boxes that
+// overlap, one of them on a body that is not kinematic, are pushed apart along the contact normal
+// (shared between two bodies; a body against a collider without one takes all of it), and each body
+// loses the part of its velocity that goes into the contact. A circle exactly on top of another
+// rolls off to one side. Box against box is not resolved. Also circle and box colliders for point
+// tests, line casts and ray casts, trigger and collision messages (solid colliders within Unity's
+// default contact offset count as touching), and the 3D BoxCollider that mouse messages see.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,6 +43,11 @@ namespace UnityEngine
 
     public abstract class Collider2D : Behaviour
     {
+        static uint made;
+        readonly uint id = ++made;
+        /// <summary>Which way this circle rolls off one it is balanced on: 1 right, -1 left, mixed
+        /// from the order the colliders were made in.</summary>
+        internal int RollSide => id * 2654435761u >> 31 == 0 ? 1 : -1;
         public bool isTrigger;
         public Vector2 offset;
 
@@ -89,15 +99,61 @@ namespace UnityEngine
             return circle ? d.sqrMagnitude <= radius * radius : Math.Abs(d.x) <= half.x && Math.Abs(d.y) <= half.y;
         }
 
-        internal bool Overlaps(Shape o)
+        /// <summary>Whether the shapes overlap, or come closer than margin.</summary>
+        internal bool Overlaps(Shape o, float margin = 0)
         {
-            if (circle && o.circle) return (center - o.center).magnitude < radius + o.radius;
+            if (circle && o.circle) return (center - o.center).magnitude < radius + o.radius + margin;
             if (!circle && !o.circle)
-                return Math.Abs(center.x - o.center.x) < half.x + o.half.x && Math.Abs(center.y - o.center.y) < half.y + o.half.y;
+                return Math.Abs(center.x - o.center.x) < half.x + o.half.x + margin && Math.Abs(center.y - o.center.y) < half.y + o.half.y + margin;
             var (c, b) = circle ? (this, o) : (o, this);
             var nearest = new Vector2(Mathf.Clamp(c.center.x, b.center.x - b.half.x, b.center.x + b.half.x),
                                       Mathf.Clamp(c.center.y, b.center.y - b.half.y, b.center.y + b.half.y));
-            return (nearest - c.center).magnitude < c.radius;
+            return (nearest - c.center).magnitude < c.radius + margin;
+        }
+
+        /// <summary>How far this shape must move against the normal (unit, pointing from this shape to
+        /// the other) to stop overlapping the other; false when they don't overlap or are both boxes.
+        /// A circle balanced exactly on top of another rolls off towards side (1 right, -1 left).</summary>
+        internal bool Contact(Shape o, int side, out Vector2 normal, out float depth)
+        {
+            normal = Vector2.zero;
+            depth = 0;
+            if (!circle && !o.circle) return false;
+            if (!circle)
+            {
+                bool hit = o.Contact(this, side, out normal, out depth);
+                normal = -normal;
+                return hit;
+            }
+            Vector2 d;
+            float reach;
+            if (o.circle)
+            {
+                d = o.center - center;
+                // Exactly on top of another, a circle does not stay balanced: it rolls off to a side.
+                if (Math.Abs(d.x) < 1e-4f) d.x = (d.y >= 0 ? side : -side) * Math.Max(0.1f * Math.Abs(d.y), 1e-3f);
+                reach = radius + o.radius;
+            }
+            else
+            {
+                var local = center - o.center;
+                if (Math.Abs(local.x) < o.half.x && Math.Abs(local.y) < o.half.y)
+                {
+                    // The centre is inside the box: out through the nearest face.
+                    float outX = o.half.x - Math.Abs(local.x), outY = o.half.y - Math.Abs(local.y);
+                    normal = outX < outY ? new Vector2(local.x < 0 ? 1 : -1, 0) : new Vector2(0, local.y < 0 ? 1 : -1);
+                    depth = Math.Min(outX, outY) + radius;
+                    return true;
+                }
+                d = new Vector2(Mathf.Clamp(center.x, o.center.x - o.half.x, o.center.x + o.half.x),
+                                Mathf.Clamp(center.y, o.center.y - o.half.y, o.center.y + o.half.y)) - center;
+                reach = radius;
+            }
+            float distance = d.magnitude;
+            if (distance >= reach) return false;
+            normal = d / distance;
+            depth = reach - distance;
+            return true;
         }
 
         /// <summary>The fraction of the segment where it first meets the shape; 0 when it starts
@@ -211,8 +267,9 @@ namespace UnityEngine
                 {
                     Collider2D a = colliders[i], b = colliders[j];
                     Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-                    if ((ra == null && rb == null) || ra == rb || !a.Shape().Overlaps(b.Shape())) continue;
                     bool trigger = a.isTrigger || b.isTrigger;
+                    // Solid colliders that the response has just pushed apart stay in contact.
+                    if ((ra == null && rb == null) || ra == rb || !a.Shape().Overlaps(b.Shape(), trigger ? 0 : ContactOffset)) continue;
                     now[(a, b)] = trigger;
                     Notify(a, b, trigger, contacts.ContainsKey((a, b)) ? "Stay2D" : "Enter2D");
                 }
@@ -220,6 +277,49 @@ namespace UnityEngine
             foreach (var gone in contacts.Where(p => !now.ContainsKey(p.Key)).ToList())
                 if (Live(gone.Key.Item1) && Live(gone.Key.Item2)) Notify(gone.Key.Item1, gone.Key.Item2, gone.Value, "Exit2D");
             contacts = now;
+            for (int pass = 0; pass < ResolvePasses; pass++) Resolve(Colliders());
+        }
+
+        /// <summary>How close two solid colliders count as touching, as Unity's default contact offset.</summary>
+        const float ContactOffset = 0.01f;
+
+        /// <summary>Passes of the collision response in each fixed step.</summary>
+        const int ResolvePasses = 4;
+
+        static bool Moves(Rigidbody2D rb) => rb != null && !rb.isKinematic;
+
+        /// <summary>Pushes apart the solid colliders that overlap and takes from each body the part
+        /// of its velocity that goes into the contact.</summary>
+        static void Resolve(List<Collider2D> colliders)
+        {
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider2D a = colliders[i], b = colliders[j];
+                    Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    bool moveA = Moves(ra), moveB = Moves(rb);
+                    if (a.isTrigger || b.isTrigger || ra == rb || !moveA && !moveB) continue;
+                    var sa = a.Shape();
+                    var sb = b.Shape();
+                    var upper = sb.center.y >= sa.center.y ? b : a;
+                    if (!sa.Contact(sb, upper.RollSide, out var normal, out var depth)) continue;
+                    float share = moveA && moveB ? 0.5f : 1;
+                    if (moveA) Push(ra, -normal, depth * share);
+                    if (moveB) Push(rb, normal, depth * share);
+                }
+            }
+        }
+
+        static void Push(Rigidbody2D rb, Vector2 direction, float distance)
+        {
+            var move = direction * distance;
+            if ((rb.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) move.x = 0;
+            if ((rb.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) move.y = 0;
+            var p = rb.transform.position;
+            rb.transform.position = new Vector3(p.x + move.x, p.y + move.y, p.z);
+            float into = rb.velocity.x * direction.x + rb.velocity.y * direction.y;
+            if (into < 0) rb.velocity -= direction * into;
         }
 
         static void Notify(Collider2D a, Collider2D b, bool trigger, string phase)
