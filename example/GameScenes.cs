@@ -316,12 +316,14 @@ public static class GameScenes
             man.helpCandys.onClick.AddListener(help.CandyConnectCheker);
             man.reloadCandysCount = 10;
             man.startSpawnCandysCount = 10;
+            // Nine kinds: 19 candies or more always hold a triple of one kind, so hard mode never stalls.
             man.minCandysCountForReload = 19;
             man.candyPairsForFinish = 6;
         }
     }
 
-    /// <summary>The candies' linear drag: with no tilt they come to rest soon after the hat closes.</summary>
+    /// <summary>The candies' linear drag: light enough that they reach the glass's floor before the
+    /// hat closes; with no tilt they then come to rest.</summary>
     public const float CandyDrag = 1;
 
     /// <summary>A candy template: tagged with its kind, named kind0 so that clones are renamed by
