@@ -249,9 +249,7 @@ namespace UnityEngine
             {
                 if (!rb.isKinematic)
                 {
-                    var v = (rb.velocity + (gravity + rb.force / rb.mass) * dt + rb.impulse / rb.mass) / (1 + dt * rb.drag);
-                    if ((rb.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0;
-                    if ((rb.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
+                    var v = Free(rb, (rb.velocity + (gravity + rb.force / rb.mass) * dt + rb.impulse / rb.mass) / (1 + dt * rb.drag));
                     rb.velocity = v;
                     var p = rb.transform.position;
                     rb.transform.position = new Vector3(p.x + v.x * dt, p.y + v.y * dt, p.z);
@@ -277,7 +275,9 @@ namespace UnityEngine
             foreach (var gone in contacts.Where(p => !now.ContainsKey(p.Key)).ToList())
                 if (Live(gone.Key.Item1) && Live(gone.Key.Item2)) Notify(gone.Key.Item1, gone.Key.Item2, gone.Value, "Exit2D");
             contacts = now;
-            for (int pass = 0; pass < ResolvePasses; pass++) Resolve(Colliders());
+            var solid = Colliders().Where(c => !c.isTrigger).ToList();
+            var bodies = solid.Select(c => c.attachedRigidbody).ToArray();
+            for (int pass = 0; pass < ResolvePasses; pass++) Resolve(solid, bodies);
         }
 
         /// <summary>How close two solid colliders count as touching, as Unity's default contact offset.</summary>
@@ -288,18 +288,26 @@ namespace UnityEngine
 
         static bool Moves(Rigidbody2D rb) => rb != null && !rb.isKinematic;
 
-        /// <summary>Pushes apart the solid colliders that overlap and takes from each body the part
-        /// of its velocity that goes into the contact.</summary>
-        static void Resolve(List<Collider2D> colliders)
+        /// <summary>The motion left once the body's frozen axes are taken out.</summary>
+        static Vector2 Free(Rigidbody2D rb, Vector2 motion)
         {
-            for (int i = 0; i < colliders.Count; i++)
+            if ((rb.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) motion.x = 0;
+            if ((rb.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) motion.y = 0;
+            return motion;
+        }
+
+        /// <summary>Pushes apart the solid colliders that overlap and takes from each body the part
+        /// of its velocity that goes into the contact; bodies[i] is solid[i]'s body.</summary>
+        static void Resolve(List<Collider2D> solid, Rigidbody2D[] bodies)
+        {
+            for (int i = 0; i < solid.Count; i++)
             {
-                for (int j = i + 1; j < colliders.Count; j++)
+                for (int j = i + 1; j < solid.Count; j++)
                 {
-                    Collider2D a = colliders[i], b = colliders[j];
-                    Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Collider2D a = solid[i], b = solid[j];
+                    Rigidbody2D ra = bodies[i], rb = bodies[j];
                     bool moveA = Moves(ra), moveB = Moves(rb);
-                    if (a.isTrigger || b.isTrigger || ra == rb || !moveA && !moveB) continue;
+                    if (ra == rb || !moveA && !moveB) continue;
                     var sa = a.Shape();
                     var sb = b.Shape();
                     var upper = sb.center.y >= sa.center.y ? b : a;
@@ -313,9 +321,7 @@ namespace UnityEngine
 
         static void Push(Rigidbody2D rb, Vector2 direction, float distance)
         {
-            var move = direction * distance;
-            if ((rb.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) move.x = 0;
-            if ((rb.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) move.y = 0;
+            var move = Free(rb, direction * distance);
             var p = rb.transform.position;
             rb.transform.position = new Vector3(p.x + move.x, p.y + move.y, p.z);
             float into = rb.velocity.x * direction.x + rb.velocity.y * direction.y;
