@@ -273,6 +273,7 @@ public class C_torg_man_1 : MonoBehaviour {
                     obj[2].GetComponent<CandyScript>().SelectCandy();
                     obj[2].transform.GetChild(2).GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
                     allowanceForTap = false;
+                    StopCoroutine("DelSelection");
                     C_Particl.Instance.f_Line_end_amim3(obj[0], obj[1], obj[2]);
                     StartCoroutine(StarFly(obj[0], obj[1], 1f));
                     AudioController.PlaySound("shariki_vmeste");
@@ -286,6 +287,7 @@ public class C_torg_man_1 : MonoBehaviour {
                     obj[2].GetComponent<CandyScript>().SelectCandy();
                     obj[2].transform.GetChild(2).GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 1);
                     allowanceForTap = false;
+                    StopCoroutine("DelSelection");
                     C_Particl.Instance.f_Line_end_amim3(obj[0], obj[1], obj[2]);
                     StartCoroutine(StarFly(obj[0], obj[1], 1f));
                     AudioController.PlaySound("shariki_vmeste");
@@ -312,13 +314,12 @@ public class C_torg_man_1 : MonoBehaviour {
 
             else {
                 // Tapping an already selected candy removes it, and the later slots shift down so
-                // the selection always fills from slot 0 without gaps. Names are compared, so
-                // candies that share a name are treated as the same one.
-                if (obj[2] && obj[2].name == pers.name) {
+                // the selection always fills from slot 0 without gaps.
+                if (obj[2] == pers) {
                     obj[2].GetComponent<CandyScript>().SelectCandyFails();
                     obj[2] = null;
                 }
-                if (obj[1] && obj[1].name == pers.name) {
+                if (obj[1] == pers) {
                     obj[1].GetComponent<CandyScript>().SelectCandyFails();
                     obj[1] = null;
                     if (obj[2]) {
@@ -326,7 +327,7 @@ public class C_torg_man_1 : MonoBehaviour {
                         obj[2] = null;
                     }
                 }
-                if (obj[0] && obj[0].name == pers.name) {
+                if (obj[0] == pers) {
                     obj[0].GetComponent<CandyScript>().SelectCandyFails();
                     obj[0] = null;
                     if (obj[1]) {
@@ -391,6 +392,7 @@ public class C_torg_man_1 : MonoBehaviour {
                         // In pair mode the second valid candy completes the match at once. Taps
                         // stay blocked until DestroyRow.
                         allowanceForTap = false;
+                        StopCoroutine("DelSelection");
                         C_Particl.Instance.f_Line_end_amim2(obj[0], obj[1]);
                         StartCoroutine(StarFly(obj[0], obj[1], 1f));
                         AudioController.PlaySound("shariki_vmeste");

@@ -309,6 +309,7 @@ public class C_torg_tut : MonoBehaviour
                     // Input stays blocked until DestroyRow runs 0.5 s later, so the three candies
                     // cannot change while the effect plays.
                     allowanceForTap = false;
+                    StopCoroutine("DelSelection");
 
                     C_Particl.Instance.f_Line_end_amim3(obj[0], obj[1], obj[2]);
                     StartCoroutine(StarFly(obj[0], obj[1], 1f));
@@ -321,6 +322,7 @@ public class C_torg_tut : MonoBehaviour
                     obj[2] = pers;
                     obj[2].GetComponent<CandyScript>().SelectCandy();
                     allowanceForTap = false;
+                    StopCoroutine("DelSelection");
 
                     C_Particl.Instance.f_Line_end_amim3(obj[0], obj[1], obj[2]);
                     StartCoroutine(StarFly(obj[0], obj[1], 1f));
@@ -347,12 +349,12 @@ public class C_torg_tut : MonoBehaviour
             {
                 // Deselecting compacts the array so that filled slots always come first; for
                 // example, removing obj[0] from [A,B,C] gives [B,C,null].
-                if (obj[2] && obj[2].name == pers.name)
+                if (obj[2] == pers)
                 {
                     obj[2].GetComponent<CandyScript>().SelectCandyFails();
                     obj[2] = null;
                 }
-                if (obj[1] && obj[1].name == pers.name)
+                if (obj[1] == pers)
                 {
                     obj[1].GetComponent<CandyScript>().SelectCandyFails();
                     obj[1] = null;
@@ -363,7 +365,7 @@ public class C_torg_tut : MonoBehaviour
                         obj[2] = null;
                     }
                 }
-                if (obj[0] && obj[0].name == pers.name)
+                if (obj[0] == pers)
                 {
                     obj[0].GetComponent<CandyScript>().SelectCandyFails();
                     obj[0] = null;
@@ -438,6 +440,7 @@ public class C_torg_tut : MonoBehaviour
                         obj[1] = pers;
                         obj[1].GetComponent<CandyScript>().SelectCandy();
                         allowanceForTap = false;
+                        StopCoroutine("DelSelection");
 
                         C_Particl.Instance.f_Line_end_amim2(obj[0], obj[1]);
                         StartCoroutine(StarFly(obj[0], obj[1], 1f));

@@ -228,6 +228,7 @@ public class C_torg_tutorial : MonoBehaviour {
                                 // Tapping stays blocked until DestroyRow runs 0.5 s later, so the
                                 // chain cannot change while it is being cleared.
                                 allowanceForTap = false;
+                                StopCoroutine("DelSelection");
                                 C_Particl.Instance.f_Line_end_amim3(obj[0], obj[1], obj[2]);
                                 AudioController.PlaySound("MAGIC_SPELL");
                                 Invoke("DestroyRow", 0.5f);
@@ -241,6 +242,7 @@ public class C_torg_tutorial : MonoBehaviour {
                                     obj[2] = pers;
                                     obj[2].GetComponent<CandyScript>().SelectCandy();
                                     allowanceForTap = false;
+                                    StopCoroutine("DelSelection");
                                     C_Particl.Instance.f_Line_end_amim3(obj[0], obj[1], obj[2]);
                                     AudioController.PlaySound("MAGIC_SPELL");
                                     Invoke("DestroyRow", 0.5f);
@@ -275,12 +277,12 @@ public class C_torg_tutorial : MonoBehaviour {
             }
             else
             {
-                if (obj[2] && obj[2].name == pers.name)
+                if (obj[2] == pers)
                 {
                     obj[2].GetComponent<CandyScript>().SelectCandyFails();
                     obj[2] = null;
                 }
-                if (obj[1] && obj[1].name == pers.name)
+                if (obj[1] == pers)
                 {
                     obj[1].GetComponent<CandyScript>().SelectCandyFails();
                     obj[1] = null;
@@ -290,7 +292,7 @@ public class C_torg_tutorial : MonoBehaviour {
                         obj[2] = null;
                     }
                 }
-                if (obj[0] && obj[0].name == pers.name)
+                if (obj[0] == pers)
                 {
                     obj[0].GetComponent<CandyScript>().SelectCandyFails();
                     obj[0] = null;
@@ -367,6 +369,7 @@ public class C_torg_tutorial : MonoBehaviour {
                                 obj[1] = pers;
                                 obj[1].GetComponent<CandyScript>().SelectCandy();
                                 allowanceForTap = false;
+                                StopCoroutine("DelSelection");
                                 C_Particl.Instance.f_Line_end_amim2(obj[0], obj[1]);
                                 AudioController.PlaySound("MAGIC_SPELL");
                                 Invoke("DestroyRow", 0.5f);
@@ -696,8 +699,7 @@ public class C_torg_tutorial : MonoBehaviour {
                 {
                     GameObject temp = Instantiate(newRow1);
                     // Clone names have "0(Clone)" replaced by the loop index, so the candies in a
-                    // group get different names; the deselect branch in LineCreation3 compares by
-                    // name.
+                    // group get different names.
                     temp.name = temp.name.Replace("0(Clone)", string.Empty + i);
                     temp.transform.parent = allCandys.transform;
                     temp.transform.position = candyStopPoint.transform.position;

@@ -275,7 +275,9 @@ public class ChainGameTests : GameTest
         Tutorial("Torg_mat_14", ("kot1", 0), ("kot2", 2), ("kot3", -2));
         var first = GameObject.Find("kot1");
         var third = GameObject.Find("kot3");
-        Link(true, "kot1", "kot2", "kot3");   // kot3 is 4 from kot2, over selectDistance 3
+        Link(true, "kot1", "kot2");
+        player.Wait(2.6f);   // the third comes just before the selection's 3 s timeout
+        Link(true, "kot3");   // kot3 is 4 from kot2, over selectDistance 3
         Assert.Contains("MAGIC_SPELL", Host.Sounds);
         Near(first.transform.position, Line(1).GetPosition(0));
         Near(third.transform.position, Line(1).GetPosition(1));

@@ -163,7 +163,7 @@ public class MachineTests : GameTest
         OpenMachine("Torg_mat_3", pairs: 1);
         var row = Rows(3)[0];
         player.Drag(row[0].transform.position.x, row[0].transform.position.y, row[1].transform.position.x, row[1].transform.position.y);
-        player.Wait(0.6f);
+        player.Wait(2.6f);   // the third comes just before the selection's 3 s timeout
         Assert.All(row, c => Assert.True(c != null));
         player.Tap(row[2].transform.position.x, row[2].transform.position.y);
         player.Wait(0.6f);
