@@ -923,23 +923,24 @@ public class C_torg_tut : MonoBehaviour
                             
                             if ((ConnectAndDistanseCheck(k, i) && k != i && j != i) || (ConnectAndDistanseCheck(j, i) && k != i && j != i))
                             {
-                                // Triples are de-duplicated by the sum of their indices. Different
-                                // triples with the same sum also count as repeats, so some are
-                                // left out. forCheckPairRepeat holds a key for every candidate
-                                // among up to 20 candies; arrayForHelp3 takes one row per sum.
-                                forCheckPairRepeat[_i] = i + j + k;
-                                _i++;
+                                // Triples are de-duplicated by a key made of their lowest and
+                                // highest index (k < j) and the sum of the three, the same in any
+                                // order. A key is kept only for a new triple, and triples past
+                                // the 100 rows of arrayForHelp3 are left out.
+                                int key = (Math.Min(i, k) * allCandys.transform.childCount + Math.Max(i, j)) * 3 * allCandys.transform.childCount + i + j + k;
+                                forCheckPairRepeat[_i] = key;
 
                                 for (int m = 0; m < forCheckPairRepeat.Length; m++)
                                 {
-                                    if (forCheckPairRepeat[m] == i + j + k)
+                                    if (forCheckPairRepeat[m] == key)
                                     {
                                         sum++;
                                     }
                                 }
 
-                                if (sum <= 1)
+                                if (sum <= 1 && arrayForHelpSize < arrayForHelp3.GetLength(0))
                                 {
+                                    _i++;
                                     arrayForHelp3[arrayForHelpSize, 0] = allCandys.transform.GetChild(k).gameObject;
                                     arrayForHelp3[arrayForHelpSize, 1] = allCandys.transform.GetChild(j).gameObject;
                                     arrayForHelp3[arrayForHelpSize, 2] = allCandys.transform.GetChild(i).gameObject;
@@ -993,7 +994,7 @@ public class C_torg_tut : MonoBehaviour
 
                 for (int j = k; j < allCandys.transform.childCount; j++)
                 {
-                    if (ConnectAndDistanseCheck(j, k))
+                    if (arrayForHelpSize < arrayForHelp2.GetLength(0) && ConnectAndDistanseCheck(j, k))
                     {
                         arrayForHelp2[arrayForHelpSize, 0] = allCandys.transform.GetChild(k).gameObject;
                         arrayForHelp2[arrayForHelpSize, 1] = allCandys.transform.GetChild(j).gameObject;
@@ -1051,13 +1052,12 @@ public class C_torg_tut : MonoBehaviour
     }
 
     /// <summary>
-    /// Random.Range(0, size - 1) with int bounds excludes the last found pair, and with a single
-    /// pair it returns 0. The chosen pair is then put into obj so the link lines show between the
-    /// candies.
+    /// Random.Range(0, size) with int bounds picks any found pair. The chosen pair is then put
+    /// into obj so the link lines show between the candies.
     /// </summary>
     void HelpOn2()
     {
-        int k = UnityEngine.Random.Range(0, arrayForHelpSize - 1);
+        int k = UnityEngine.Random.Range(0, arrayForHelpSize);
 
         obj[0] = null;
         obj[1] = null;
@@ -1079,7 +1079,7 @@ public class C_torg_tut : MonoBehaviour
 
     void HelpOn3()
     {
-        int k = UnityEngine.Random.Range(0, arrayForHelpSize-1);
+        int k = UnityEngine.Random.Range(0, arrayForHelpSize);
 
         obj[0] = null;
         obj[1] = null;
@@ -1119,6 +1119,7 @@ public class C_torg_tut : MonoBehaviour
             obj.GetComponent<SpriteRenderer>().color = Color.Lerp(From, To, (Time.time - startTime) / overTime);
             yield return null;
         }
+        obj.GetComponent<SpriteRenderer>().color = To;
 
         yield return new WaitForSeconds(returnWaitTime);
 

@@ -15,8 +15,8 @@ public class CandyHelperScript : MonoBehaviour
     int[] forCheckPairRepeat = new int[4096];
 
     /// <summary>
-    /// Fixed capacities: at most 100 pairs or triples are stored, and a triple key is recorded for
-    /// every candidate among up to 20 candies.
+    /// Fixed capacities: at most 100 pairs or triples are stored, and a key is recorded for each
+    /// stored triple.
     /// </summary>
     GameObject[,] arrayForHelp2 = new GameObject[100, 2];
     GameObject[,] arrayForHelp3 = new GameObject[100, 3];
@@ -137,23 +137,25 @@ public class CandyHelperScript : MonoBehaviour
                             if ((ConnectAndDistanseCheck(k, i) && k != i && j != i) || (ConnectAndDistanseCheck(j, i) && k != i && j != i))
                             {
 
-                                // i + j + k serves as the triple's key, so the same three candies
-                                // found in another order are counted once. Different triples with
-                                // the same index sum are also treated as repeats.
-                                forCheckPairRepeat[_i] = i + j + k;
-                                _i++;
+                                // The lowest and highest index (k < j) with the sum of the three
+                                // serve as the triple's key, so the same three candies found in
+                                // another order are counted once.
+                                int key = (System.Math.Min(i, k) * C_torg_man_1.Instance.allCandys.transform.childCount + System.Math.Max(i, j)) * 3 * C_torg_man_1.Instance.allCandys.transform.childCount + i + j + k;
+                                forCheckPairRepeat[_i] = key;
                                 for (int g = 0; g < forCheckPairRepeat.Length; g++)
                                 {
-                                    if (forCheckPairRepeat[g] == (i + j + k))
+                                    if (forCheckPairRepeat[g] == key)
                                     {
                                         sum += 1;
                                     }
                                 }
 
                                 // sum counts this key including the entry just added, so 1 means
-                                // it is new.
-                                if (sum <= 1)
+                                // it is new; only then is the key kept. Triples past the 100 rows
+                                // are left out.
+                                if (sum <= 1 && arrayForHelpSize < arrayForHelp3.GetLength(0))
                                 {
+                                    _i++;
                                     arrayForHelp3[arrayForHelpSize, 0] = C_torg_man_1.Instance.allCandys.transform.GetChild(k).gameObject;
                                     arrayForHelp3[arrayForHelpSize, 1] = C_torg_man_1.Instance.allCandys.transform.GetChild(j).gameObject;
                                     arrayForHelp3[arrayForHelpSize, 2] = C_torg_man_1.Instance.allCandys.transform.GetChild(i).gameObject;
@@ -203,7 +205,7 @@ public class CandyHelperScript : MonoBehaviour
                 for (int j = k; j < C_torg_man_1.Instance.allCandys.transform.childCount; j++)
                 {
 
-                    if (ConnectAndDistanseCheck(j, k))
+                    if (arrayForHelpSize < arrayForHelp2.GetLength(0) && ConnectAndDistanseCheck(j, k))
                     {
                         arrayForHelp2[arrayForHelpSize, 0] = C_torg_man_1.Instance.allCandys.transform.GetChild(k).gameObject;
                         arrayForHelp2[arrayForHelpSize, 1] = C_torg_man_1.Instance.allCandys.transform.GetChild(j).gameObject;
@@ -329,12 +331,13 @@ public class CandyHelperScript : MonoBehaviour
             obj.GetComponent<SpriteRenderer>().enabled = true;
         }
         float startTime = Time.time;
-        // The loop ends before reaching To, so the final colour can stop short of the target.
+        // The loop ends before reaching To, so the colour is set to To after it.
         while (Time.time < startTime + overTime)
         {
             obj.GetComponent<SpriteRenderer>().color = Color.Lerp(From, To, (Time.time - startTime) / overTime);
             yield return null;
         }
+        obj.GetComponent<SpriteRenderer>().color = To;
         yield return new WaitForSeconds(returnWaitTime);
         if (returnTostart)
         {

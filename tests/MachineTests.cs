@@ -306,6 +306,31 @@ public class MachineTests : GameTest
         NoScriptErrors();
     }
 
+    [Theory]
+    [InlineData("Torg_mat_2", false, 15)]   // 105 pairs
+    [InlineData("Torg_mat_2", true, 22)]    // 1540 triples, each found in several orders
+    [InlineData("Torg_mat_1", true, 22)]
+    public void HintCopesWithMoreLinkableSetsThanItKeeps(string scene, bool hard, int crowd)
+    {
+        C_manager_kandi.Inst.hardMode = hard;
+        Open(scene);
+        bool tutorial = scene == "Torg_mat_1";
+        Assert.True(WaitFor(() => Candies.Length > 0 && (tutorial ? C_torg_tut.Instance.gravityForAccelerometer : C_torg_man_1.Instance.gravityForAccelerometer), 10));
+        var spawner = tutorial ? C_torg_tut.Instance.candysSpawner1 : C_torg_man_1.Instance.candysSpawner1;
+        foreach (var c in Candies) Place(c, -7 + 0.6f * System.Array.IndexOf(Candies, c), -4);
+        for (int i = 0; i < crowd; i++)
+        {
+            var kot = Object.Instantiate(spawner[1]);
+            kot.transform.parent = GameObject.Find("allCandys").transform;
+            Place(kot, -1 + 0.5f * (i % 5), 1 + 0.5f * (i / 5));
+        }
+        Button("help").onClick.Invoke();
+        Assert.True(WaitFor(() => Candies.Any(c => c.tag == "kot" && c.transform.GetChild(2).GetComponent<SpriteRenderer>().enabled), 3));
+        player.Wait(6);
+        Assert.All(Candies, c => Assert.False(c.GetComponent<Rigidbody2D>().isKinematic));
+        NoScriptErrors();
+    }
+
     [Fact]
     public void ShakeLoosensTheCandiesForAFifthOfASecond()
     {
