@@ -732,10 +732,9 @@ public class C_torg_tutorial : MonoBehaviour {
                     if ((i == 1) && (permitToRespawn3 == true))
                     {
                         newRow3 = candysSpawner.transform.GetChild(Random.Range(0, 9)).gameObject;                        
-                        // Setting i to 0 at the end of the loop body makes the next pass use i =
-                        // 1, so the second type spawns two candies, not three: 2 + 2 = 4 candies
-                        // in all.
-                        i = 0;
+                        // Setting i to -1 at the end of the loop body makes the next pass use i =
+                        // 0, so the second type spawns two candies: 2 + 2 = 4 candies in all.
+                        i = -1;
                         permitToRespawn3 = false;
                     }
                 }
@@ -754,7 +753,7 @@ public class C_torg_tutorial : MonoBehaviour {
                     if ((i == 1) && (permitToRespawn4 == true))
                     {
                         newRow4 = candysSpawner.transform.GetChild(Random.Range(0, 9)).gameObject;
-                        i = 0;
+                        i = -1;
                         permitToRespawn4 = false;
                     }
                 }
@@ -773,9 +772,9 @@ public class C_torg_tutorial : MonoBehaviour {
                     if ((i == 2) && (permitToRespawn5 == true))
                     {
                         newRow5 = candysSpawner.transform.GetChild(Random.Range(0, 9)).gameObject;
-                        // Same reset inside the three-count loop: the next pass starts at i = 1,
-                        // so the second type gets 2 candies, 3 + 2 = 5 in all.
-                        i = 0;
+                        // Same reset inside the three-count loop: the next pass starts at i = 0,
+                        // so the second type gets 3 candies, 3 + 3 = 6 in all.
+                        i = -1;
                         permitToRespawn5 = false;
                     }
                 }
@@ -794,7 +793,7 @@ public class C_torg_tutorial : MonoBehaviour {
                     if ((i == 2) && (permitToRespawn6 == true))
                     {
                         newRow6 = candysSpawner.transform.GetChild(Random.Range(0, 9)).gameObject;
-                        i = 0;
+                        i = -1;
                         permitToRespawn6 = false;
                     }
                 }

@@ -246,6 +246,19 @@ public class ChainGameTests : GameTest
         Assert.Equal("Уничтожено: 2", machine.candysDel.text);
         Assert.Contains("hp-8", Host.Sounds);
         Assert.False(machine.lvlRevard.activeSelf);
+
+        // Waves 3 and 4 bring two pairs, wave 5 two triples; the links are made wherever the
+        // waves landed.
+        machine.GodMode();
+        foreach (int size in new[] { 4, 4, 6 })
+        {
+            var before = Enumerable.Range(0, board.childCount).Select(board.GetChild).ToList();
+            foreach (var candy in before.GroupBy(t => t.tag).First(g => g.Count() >= 2).Take(2)) machine.LineCreation2(candy.gameObject);
+            player.Wait(3);
+            var wave = Enumerable.Range(0, board.childCount).Select(board.GetChild).Where(t => !before.Contains(t)).ToList();
+            Assert.Equal(size, wave.Count);
+            Assert.All(wave.GroupBy(t => t.tag), kind => Assert.Equal(0, kind.Count() % (size / 2)));
+        }
         NoScriptErrors();
     }
 
