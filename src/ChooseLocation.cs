@@ -639,16 +639,16 @@ public class ChooseLocation : MonoBehaviour
                 }
 
             }
-            else if (C_manager_kandi.Inst.winLevel && !C_manager_kandi.Inst.levelSecondPlay)
+        }
+        if (C_manager_kandi.Inst.winLevel && !C_manager_kandi.Inst.levelSecondPlay)
+        {
+            speak = true;
+            if (f != zamokArray.Length)
             {
-                speak = true;
-                if (f != zamokArray.Length)
-                {
-                    zamokArray[f].SetActive(true);
-                }
-                rewardCandyArray[f].SetActive(false);
-                StartCoroutine(Wir(5, f));
+                zamokArray[f].SetActive(true);
             }
+            rewardCandyArray[f].SetActive(false);
+            StartCoroutine(Wir(5, f));
         }
     }
 

@@ -25,9 +25,9 @@ public class ChooseLocation_Item : MonoBehaviour
             m_scale = (transform.position.x < 0f) ? transform.position.x * -0.8f : transform.position.x;
             m_scale = (m_scale < .2) ? 1 - m_scale : .8f;
             transform.localScale = new Vector3(m_scale, m_scale, m_scale);
-            // Only an item near the centre scales above 1, and only that one is marked as
+            // Only an item near the centre scales above 0.8, and only that one is marked as
             // pushable.
-            m_isCanPushed = (m_scale > 1) ? true : false;
+            m_isCanPushed = (m_scale > .8f) ? true : false;
          }
     }
 }

@@ -121,6 +121,7 @@ public class MenuIntroSliderTests : GameTest
         Assert.True(WaitFor(() => RowX == -6, 2));
         player.Wait(0.6f);
         Assert.True(PartiklBasicStars.Instance.obj.activeSelf);
+        Assert.Equal(new[] { 1 }, Object.FindObjectsOfType<ChooseLocation_Item>().Where(i => i.m_isCanPushed).Select(i => i.m_index));
         player.Drag(-3, 0, -2, 0);
         Assert.True(WaitFor(() => RowX == 0, 2));
         player.Wait(0.6f);
@@ -189,10 +190,10 @@ public class MenuIntroSliderTests : GameTest
         Assert.True(C_manager_kandi.Inst.levelSecondPlay);
     }
 
-    /// <summary>Wins Torg_mat_2 through its reward and returns to the slider.</summary>
-    void WinMachineTwo()
+    /// <summary>Wins the machine through its reward and returns to the slider.</summary>
+    void WinMachine(string machine = "Torg_mat_2")
     {
-        Assert.True(WaitFor(() => Scene == "Torg_mat_2", 2));
+        Assert.True(WaitFor(() => Scene == machine, 2));
         player.Wait(0.5f);
         C_torg_man_1.Instance.GetRewardButton();
         Assert.True(WaitFor(() => C_torg_man_1.Instance.lvlRevard.activeSelf, 1));
@@ -205,7 +206,7 @@ public class MenuIntroSliderTests : GameTest
     {
         Save(("Torg_mat_1Easy", 1), ("candy1Easy", 2));
         Open("Torg_mat_2");
-        WinMachineTwo();
+        WinMachine();
         Assert.Equal(1, PlayerPrefs.GetInt("Torg_mat_2Easy"));
         int heard = Host.Sounds.Count;
         var reward = Slider.rewardCandyArray[1];
@@ -224,6 +225,14 @@ public class MenuIntroSliderTests : GameTest
         Assert.Equal(new[] { "hp-13", "hp-14", "hp-30" }, SoundsFrom(heard).Where(s => s.StartsWith("hp")));
         Assert.True(WaitFor(() => !Slider.GetSpeak(), 10));
         Assert.False(C_manager_kandi.Inst.winLevel);
+
+        // The last machine's win: its reward appears too, and the win is used up.
+        for (int i = 1; i <= 14; i++) Save(("Torg_mat_" + i + "Easy", 1), ("candy" + i + "Easy", 2));
+        Open("Torg_mat_15");
+        WinMachine("Torg_mat_15");
+        player.Wait(6);
+        Assert.True(Slider.rewardCandyArray[14].GetComponent<Animator>().GetBool("apear"));
+        Assert.False(C_manager_kandi.Inst.winLevel);
         NoScriptErrors();
     }
 
@@ -237,7 +246,7 @@ public class MenuIntroSliderTests : GameTest
         Assert.True(WaitFor(() => RowX == -6 && !Slider.GetSpeak(), 2));
         player.Wait(0.6f);
         player.Tap(0, 0);
-        WinMachineTwo();
+        WinMachine();
         int heard = Host.Sounds.Count;
         player.Wait(1);
         Assert.Equal(-6, RowX);
