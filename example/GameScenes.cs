@@ -204,7 +204,6 @@ public static class GameScenes
             var line = Make(n).AddComponent<LineController>();
             line.widthMin = 0.15f;
             line.widthMax = 0.25f;
-            line.lengthOfLineRenderer = 2;
             return line.gameObject;
         }).ToArray();
 

@@ -33,7 +33,9 @@ public class C_fishka_muv : MonoBehaviour
 		// The force added is always (1,1); dir is computed but never applied.
 		rb.AddForce(new Vector3(1f, 1f));
 		
-		if (Input.GetKeyDown (KeyCode.Escape)) 
+		// GetKey, not GetKeyDown: a press is held through a physics step, while its first frame
+		// may have none.
+		if (Input.GetKey (KeyCode.Escape)) 
 		{
 
 			Application.Quit (); 

@@ -364,7 +364,7 @@ public class C_torg_mat_5 : MonoBehaviour
         if (obj_2) { obj_2.GetComponent<konfeta_5>().f_videlil_fals(); }
         if (obj_3) { obj_3.GetComponent<konfeta_5>().f_videlil_fals(); }
         if (obj_4) { obj_4.GetComponent<konfeta_5>().f_videlil_fals(); }
-        if (obj_5) { obj_4.GetComponent<konfeta_5>().f_videlil_fals(); }
+        if (obj_5) { obj_5.GetComponent<konfeta_5>().f_videlil_fals(); }
 
         Destroy(obj_1);
         Destroy(obj_2);

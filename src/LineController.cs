@@ -10,7 +10,7 @@ public class LineController : MonoBehaviour {
 
 	public Color c1 = Color.yellow;
 	public Color c2 = Color.red;
-	public int lengthOfLineRenderer = 20;
+	public int lengthOfLineRenderer = 2;
 
 	/// <summary>
 	/// The LineRenderer is added here, so Update and both draw methods need Start to have run
@@ -33,8 +33,7 @@ public class LineController : MonoBehaviour {
 	}
 	public void drav_line() {
 		LineRenderer lineRenderer = GetComponent <LineRenderer >();
-		// Only points 0 and 1 are placed; other points up to lengthOfLineRenderer are left
-		// unchanged.
+		// Only points 0 and 1 are placed, the two vertices of the line.
 		lineRenderer.SetPosition (0, new Vector3 (0, 1, -5));
 		lineRenderer.SetPosition (1, new Vector3 (2, 1, -5));
 	}

@@ -58,6 +58,9 @@ public class rotateField : MonoBehaviour {
     /// </summary>
     void OnMouseDown()
     {
+        // A click during a turn changes nothing, so the buttons rise only once a turn.
+        if (rotate)
+            return;
         molot.GetComponent<BoxCollider2D>().enabled = false;
         pistol.GetComponent<BoxCollider2D>().enabled = false;
         rotate = true;

@@ -46,7 +46,7 @@ public class ChainGameTests : GameTest
     static GameObject[] Lines(int count) => Enumerable.Range(1, count).Select(i =>
     {
         var line = Make("line_" + i);
-        line.AddComponent<LineController>().lengthOfLineRenderer = 2;
+        line.AddComponent<LineController>();
         return line;
     }).ToArray();
 

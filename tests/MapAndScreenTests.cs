@@ -266,7 +266,6 @@ public class MapAndScreenTests : GameTest
             line = Make("Line").AddComponent<LineController>();
             line.widthMin = 0.15f;
             line.widthMax = 0.25f;
-            line.lengthOfLineRenderer = 2;
         });
         player.Wait(0.05f);
         var renderer = line.GetComponent<LineRenderer>();
@@ -277,6 +276,7 @@ public class MapAndScreenTests : GameTest
         line.f_drav_line(new Vector3(-1, 2, 0), new Vector3(3, 4, 0));
         Near(new Vector3(-1, 2, 0), renderer.GetPosition(0));
         Near(new Vector3(3, 4, 0), renderer.GetPosition(1));
+        Near(new Vector3(3, 4, 0), renderer.GetPosition(line.lengthOfLineRenderer - 1));   // the line ends there
         NoScriptErrors();
     }
 

@@ -280,6 +280,8 @@ public class PartsTests : GameTest
         });
         player.Tap(0, 4);
         Assert.Equal(new[] { 1f, 1f }, new[] { button1.transform.position.y, button2.transform.position.y });
+        player.Tap(0, 4);   // again during the turn
+        Assert.Equal(new[] { 1f, 1f }, new[] { button1.transform.position.y, button2.transform.position.y });
         float most = 0;
         for (int f = 0; f < 60 * 4; f++)
         {
