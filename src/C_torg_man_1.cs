@@ -671,7 +671,7 @@ public class C_torg_man_1 : MonoBehaviour {
             // picked. The array needs at least nine entries.
             GameObject prefabClone = Instantiate(candysSpawner1[UnityEngine.Random.Range(0, 9)]);
             // "0(Clone)" in the clone's name is replaced by the loop index, so candies made in one
-            // batch get different names. That matters for deselecting by name.
+            // batch get different names.
             prefabClone.name = prefabClone.name.Replace("0(Clone)", "" + i);
             prefabClone.transform.parent = allCandys.transform;
             prefabClone.transform.position = new Vector3(candyStopPoint.transform.position.x,

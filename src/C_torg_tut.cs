@@ -834,8 +834,7 @@ public class C_torg_tut : MonoBehaviour
 
                 GameObject go;
                 go = Instantiate(g);
-                // Clones of the same prefab in one group get distinct names through j. Deselection
-                // in LineCreation3 compares by name, which relies on this.
+                // Clones of the same prefab in one group get distinct names through j.
                 go.name = go.name.Replace("0(Clone)", string.Empty + j);
                 go.transform.parent = allCandys.transform;
                 go.transform.position = candyStopPoint.transform.position + new Vector3(UnityEngine.Random.Range(-0.1f, 0.1f), UnityEngine.Random.Range(-0.1f, 0.1f), 0f);
