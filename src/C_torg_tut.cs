@@ -54,7 +54,8 @@ public class C_torg_tut : MonoBehaviour
     bool godMode = false;
     bool lineBetween3and1 = false;
     int[] candyTypeCount = new int[9];
-    int[] forCheckPairRepeat = new int[4096];
+    // A key for each of the 100 triples arrayForHelp3 keeps, and one for the triple being checked.
+    int[] forCheckPairRepeat = new int[101];
     bool wasTap = false;
     bool firstCandyDestroy = true;
     bool CR_running = false;

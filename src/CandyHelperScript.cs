@@ -12,7 +12,8 @@ public class CandyHelperScript : MonoBehaviour
 {
     int[] candyTypeCount = new int[9];
 
-    int[] forCheckPairRepeat = new int[4096];
+    // A key for each of the 100 triples arrayForHelp3 keeps, and one for the triple being checked.
+    int[] forCheckPairRepeat = new int[101];
 
     /// <summary>
     /// Fixed capacities: at most 100 pairs or triples are stored, and a key is recorded for each

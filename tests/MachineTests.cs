@@ -44,6 +44,19 @@ public class MachineTests : GameTest
         return full;
     }
 
+    /// <summary>Lines the candies up at the bottom, then adds a crowd of the given kind in rows of
+    /// the given length, half a unit apart, so every two of them can link.</summary>
+    static void Crowd(GameObject kind, int count, int columns)
+    {
+        foreach (var c in Candies) Place(c, -7 + 0.6f * System.Array.IndexOf(Candies, c), -4);
+        for (int i = 0; i < count; i++)
+        {
+            var candy = Object.Instantiate(kind);
+            candy.transform.parent = GameObject.Find("allCandys").transform;
+            Place(candy, -1 + 0.5f * (i % columns), 1 + 0.5f * (i / columns));
+        }
+    }
+
     /// <summary>Drags from the first candy of a row over the others to the last.</summary>
     void Link(GameObject[] row)
     {
@@ -292,13 +305,7 @@ public class MachineTests : GameTest
         C_manager_kandi.Inst.hardMode = true;
         OpenMachine("Torg_mat_2");
         var machine = C_torg_man_1.Instance;
-        foreach (var c in Candies) Place(c, -7 + 0.6f * System.Array.IndexOf(Candies, c), -4);
-        for (int i = 0; i < 6; i++)
-        {
-            var kot = Object.Instantiate(machine.candysSpawner1[1]);
-            kot.transform.parent = machine.allCandys.transform;
-            Place(kot, -1 + 0.5f * (i % 3), 1 + 0.5f * (i / 3));
-        }
+        Crowd(machine.candysSpawner1[1], 6, 3);
         player.Click("help");
         Assert.True(WaitFor(() => machine.obj[2] != null, 3));
         Assert.Equal(new[] { "kot", "kot", "kot" }, machine.obj.Select(o => o.tag));
@@ -317,13 +324,7 @@ public class MachineTests : GameTest
         bool tutorial = scene == "Torg_mat_1";
         Assert.True(WaitFor(() => Candies.Length > 0 && (tutorial ? C_torg_tut.Instance.gravityForAccelerometer : C_torg_man_1.Instance.gravityForAccelerometer), 10));
         var spawner = tutorial ? C_torg_tut.Instance.candysSpawner1 : C_torg_man_1.Instance.candysSpawner1;
-        foreach (var c in Candies) Place(c, -7 + 0.6f * System.Array.IndexOf(Candies, c), -4);
-        for (int i = 0; i < crowd; i++)
-        {
-            var kot = Object.Instantiate(spawner[1]);
-            kot.transform.parent = GameObject.Find("allCandys").transform;
-            Place(kot, -1 + 0.5f * (i % 5), 1 + 0.5f * (i / 5));
-        }
+        Crowd(spawner[1], crowd, 5);
         Button("help").onClick.Invoke();
         Assert.True(WaitFor(() => Candies.Any(c => c.tag == "kot" && c.transform.GetChild(2).GetComponent<SpriteRenderer>().enabled), 3));
         player.Wait(6);
