@@ -6,7 +6,7 @@ using static GameScenes;
 using static Pieces;
 
 /// <summary>
-/// Jobs 14 and 15: the chain games (C_torg_mat_2, chains of four; C_torg_mat_5, chains of five)
+/// The chain games (C_torg_mat_2, chains of four; C_torg_mat_5, chains of five)
 /// played through mouse drags over candies placed in a row, and the older tutorial controller
 /// C_torg_tutorial with its waves and its win.
 /// </summary>
@@ -66,7 +66,7 @@ public class ChainGameTests : GameTest
 
     LineRenderer Line(int i) => lines[i].GetComponent<LineRenderer>();
 
-    // ---- job 14: chain games ----
+    // ---- chain games ----
 
     [Fact]
     public void Mat2ClearsFourOfAKindLinkedByADrag_StarsLinesAndProgress()
@@ -159,7 +159,7 @@ public class ChainGameTests : GameTest
         NoScriptErrors();
     }
 
-    // ---- job 15: C_torg_tutorial ----
+    // ---- C_torg_tutorial ----
 
     GameObject tube, hat;
 

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 6 to 11: the tutorial machine and the candy machines, through the example's scenes.</summary>
+/// <summary>The tutorial machine and the candy machines, through the example's scenes.</summary>
 public class MachineTests : GameTest
 {
     static GameObject[] Candies

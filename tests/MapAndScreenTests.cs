@@ -7,12 +7,12 @@ using static GameScenes;
 using static Pieces;
 
 /// <summary>
-/// Jobs 13 and 17: the map (C_game_2) with its speaking characters (SpeakManager, C_anim,
+/// The map (C_game_2) with its speaking characters (SpeakManager, C_anim,
 /// PersonScript), and the screen helpers, each built with the few objects it needs.
 /// </summary>
 public class MapAndScreenTests : GameTest
 {
-    // ---- job 13: map and speakers ----
+    // ---- map and speakers ----
 
     GameObject cam, mama, peppa;
     GameObject[] lollipops;
@@ -177,7 +177,7 @@ public class MapAndScreenTests : GameTest
         NoScriptErrors();
     }
 
-    // ---- job 17: screen helpers ----
+    // ---- screen helpers ----
 
     [Theory]
     [InlineData(1920, 1080, 5f, false)]

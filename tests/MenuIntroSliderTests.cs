@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 1 to 5: the main menu, the intro and the level slider, through the example's scenes.</summary>
+/// <summary>The main menu, the intro and the level slider, through the example's scenes.</summary>
 public class MenuIntroSliderTests : GameTest
 {
     static ChooseLocation Slider => Find<ChooseLocation>();

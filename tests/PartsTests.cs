@@ -6,10 +6,10 @@ using Xunit;
 using static GameScenes;
 using static Pieces;
 
-/// <summary>Jobs 12 and 16: the machine's parts and the toys, each built alone with the few objects it needs.</summary>
+/// <summary>The machine's parts and the toys, each built alone with the few objects it needs.</summary>
 public class PartsTests : GameTest
 {
-    // ---- job 12: machine parts ----
+    // ---- machine parts ----
 
     [Fact]
     public void GravityControllerPushesABodyInItsTriggerDown()
@@ -178,7 +178,7 @@ public class PartsTests : GameTest
         NoScriptErrors();
     }
 
-    // ---- job 16: toys ----
+    // ---- toys ----
 
     Collider2D Ldina()
     {
