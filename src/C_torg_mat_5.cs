@@ -58,26 +58,26 @@ public class C_torg_mat_5 : MonoBehaviour
         // Four passes over six kinds spawn 24 candies, four of each kind.
         for (int i = 1; i < 5; i++)
         {
-            GameObject peppa = (GameObject)Instantiate(peppa_kanfeta);
+            GameObject peppa = Instantiate(peppa_kanfeta);
             // Unity names a clone "<prefab>(Clone)". Replacing "0(Clone)" with the loop index
             // turns, for example, "kot0(Clone)" into "kot1" … "kot4". Deselection depends on these
             // unique names.
             peppa.name = peppa.name.Replace("0(Clone)", "" + i);
 
-            GameObject enot = (GameObject)Instantiate(enot_kanfeta);
+            GameObject enot = Instantiate(enot_kanfeta);
             enot.name = enot.name.Replace("0(Clone)", "" + i);
 
-            GameObject jiraf = (GameObject)Instantiate(jiraf_kanfeta);
+            GameObject jiraf = Instantiate(jiraf_kanfeta);
             jiraf.name = jiraf.name.Replace("0(Clone)", "" + i);
 
-            GameObject kot = (GameObject)Instantiate(kot_kanfeta);
+            GameObject kot = Instantiate(kot_kanfeta);
             kot.name = kot.name.Replace("0(Clone)", "" + i);
 
 
-            GameObject sobaka = (GameObject)Instantiate(sobaka_kanfeta);
+            GameObject sobaka = Instantiate(sobaka_kanfeta);
             sobaka.name = sobaka.name.Replace("0(Clone)", "" + i);
 
-            GameObject pig = (GameObject)Instantiate(pig_kanfeta);
+            GameObject pig = Instantiate(pig_kanfeta);
             pig.name = pig.name.Replace("0(Clone)", "" + i);
         }
 

@@ -1206,7 +1206,7 @@ public class C_torg_tut : MonoBehaviour
     {
         CR_running = true;
 
-        StartCoroutine(WaitThenPlay(("hp-" + UnityEngine.Random.Range(10, 13)).ToString()));
+        StartCoroutine(WaitThenPlay("hp-" + UnityEngine.Random.Range(10, 13)));
 
         yield return new WaitForSeconds(5f);
         

@@ -12,7 +12,7 @@ public class CandyRewardController : MonoBehaviour
     {
         if (C_manager_kandi.Inst.hardMode)
         {
-            PlayerPrefs.SetInt("candy" + gameObject.name.Replace("candy", string.Empty).ToString(), 2);
+            PlayerPrefs.SetInt("candy" + gameObject.name.Replace("candy", string.Empty), 2);
                 }
         else { PlayerPrefs.SetInt("candy" + gameObject.name.Replace("candy", string.Empty) + "Easy", 2);
         }
