@@ -544,7 +544,6 @@ public class C_torg_man_1 : MonoBehaviour {
     }
 
     void HatOpen() {
-        float HatPos = hat.transform.localPosition.y;
         // If the hat is already above 13, candies spawn at once. Otherwise they spawn only after
         // the hat has moved up to 13.
         if (hat.transform.localPosition.y > 13) {
@@ -564,15 +563,13 @@ public class C_torg_man_1 : MonoBehaviour {
     }
 
     void TubeOut() {
-        float TubePos = tube.transform.localPosition.y;
         tube.transform.DOMoveY(10, 3).SetEase(Ease.Linear);
     }
 
     void TubeIn() {
-        float TubePos = tube.transform.localPosition.y;
         // If the tube is already at 5.3, the hat opens straight away instead of waiting for a
         // tween.
-        if (TubePos != 5.3f) {
+        if (tube.transform.localPosition.y != 5.3f) {
             tube.transform.DOMoveY(5.3f, 3).SetEase(Ease.Linear).OnComplete(() => {
                 HatOpen();
             });
@@ -602,17 +599,15 @@ public class C_torg_man_1 : MonoBehaviour {
     /// two branches cover both values of the flag.
     /// </summary>
     void ChangeColision(GameObject parent, bool modeContinuous) {
-        bool m_true = true;
-        Rigidbody2D[] pepper = parent.GetComponentsInChildren<Rigidbody2D>();
-        for (int i = 0; i < pepper.Length; i++) {
-            bool x = modeContinuous;
-            if (x == false) {
-                pepper[i].collisionDetectionMode = CollisionDetectionMode2D.Discrete;
-                pepper[i].freezeRotation = true;
+        Rigidbody2D[] bodies = parent.GetComponentsInChildren<Rigidbody2D>();
+        for (int i = 0; i < bodies.Length; i++) {
+            if (modeContinuous == false) {
+                bodies[i].collisionDetectionMode = CollisionDetectionMode2D.Discrete;
+                bodies[i].freezeRotation = true;
             }
-            else if (x == m_true) {
-                pepper[i].collisionDetectionMode = CollisionDetectionMode2D.Continuous;
-                pepper[i].freezeRotation = false;
+            else {
+                bodies[i].collisionDetectionMode = CollisionDetectionMode2D.Continuous;
+                bodies[i].freezeRotation = false;
             }
         }
     }

@@ -620,7 +620,6 @@ public class C_torg_tut : MonoBehaviour
     void HatOpen()
     {
        
-        float yPos = hat.transform.localPosition.y;
         hat.transform.DOMoveY(13f, 2f).SetEase(Ease.OutBack).OnComplete(() =>
         {
             print("zz");
@@ -634,7 +633,6 @@ public class C_torg_tut : MonoBehaviour
     void TubeOut()
     {
 
-        float yPos = tube.transform.localPosition.y;
         tube.transform.DOMoveY(10f, 3f).SetEase(Ease.OutBack);
     }
 
@@ -645,8 +643,7 @@ public class C_torg_tut : MonoBehaviour
     void TubeIn()
     {
        
-        float yPos = tube.transform.localPosition.y;
-        if (yPos != 5.3f)
+        if (tube.transform.localPosition.y != 5.3f)
         {
             tube.transform.DOMoveY(5.3f, 2f).SetEase(Ease.OutBack).OnComplete(() =>
             {
@@ -703,22 +700,19 @@ public class C_torg_tut : MonoBehaviour
 
     void ChangeColision(GameObject parent, bool modeContinuous)
     {
-        bool mode = true;
-        Rigidbody2D[] componets = parent.GetComponentsInChildren<Rigidbody2D>();
+        Rigidbody2D[] bodies = parent.GetComponentsInChildren<Rigidbody2D>();
 
-        foreach (Rigidbody2D x in componets)
+        foreach (Rigidbody2D body in bodies)
         {
-            bool mod = modeContinuous;
-
-            if (!mod)
+            if (!modeContinuous)
             {
-                x.collisionDetectionMode = CollisionDetectionMode2D.Discrete;
-                x.freezeRotation = true;
+                body.collisionDetectionMode = CollisionDetectionMode2D.Discrete;
+                body.freezeRotation = true;
             }
-            else if (mod == mode)
+            else
             {
-                x.collisionDetectionMode = CollisionDetectionMode2D.Continuous;
-                x.freezeRotation = false;
+                body.collisionDetectionMode = CollisionDetectionMode2D.Continuous;
+                body.freezeRotation = false;
             }
         }
     }
@@ -826,15 +820,13 @@ public class C_torg_tut : MonoBehaviour
         }
         for (int ii = 0; ii < pairs; ii++)
         {
-            GameObject g;
             // Random.Range with int bounds excludes the upper bound, so this picks indices 0–8.
             // candysSpawner1 must hold at least nine prefabs.
-            g = candysSpawner1[UnityEngine.Random.Range(0, 9)];
+            GameObject g = candysSpawner1[UnityEngine.Random.Range(0, 9)];
             for (int j = 0; j < i; j++)
             {
 
-                GameObject go;
-                go = Instantiate(g);
+                GameObject go = Instantiate(g);
                 // Clones of the same prefab in one group get distinct names through j.
                 go.name = go.name.Replace("0(Clone)", string.Empty + j);
                 go.transform.parent = allCandys.transform;
@@ -1540,8 +1532,7 @@ public class C_torg_tut : MonoBehaviour
                 // this kind.
                 while ((candyTypeCount[i] + hz) % 3 != 0)
                 {
-                    GameObject go;
-                    go = Instantiate(candysSpawner1[i]);
+                    GameObject go = Instantiate(candysSpawner1[i]);
                     go.name = go.name.Replace("0(Clone)", string.Empty);
                     go.transform.parent = allCandys.transform;
                     go.transform.position = new Vector3(0f, 0f, 0f);
@@ -1554,8 +1545,7 @@ public class C_torg_tut : MonoBehaviour
             {
                 while ((candyTypeCount[i] + hz) % 2 != 0)
                 {
-                    GameObject go;
-                    go = Instantiate(candysSpawner1[i]);
+                    GameObject go = Instantiate(candysSpawner1[i]);
                     go.name = go.name.Replace("0(Clone)", string.Empty);
                     go.transform.parent = allCandys.transform;
                     go.transform.position = new Vector3(0f, 0f, 0f);

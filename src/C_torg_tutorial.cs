@@ -542,8 +542,7 @@ public class C_torg_tutorial : MonoBehaviour {
 
     IEnumerator HatOpen()
     {
-        float hatYpos = hat.transform.localPosition.y;
-        float height = hatYpos;
+        float height = hat.transform.localPosition.y;
 
         while (height <= 13)
         {
@@ -559,8 +558,7 @@ public class C_torg_tutorial : MonoBehaviour {
 
     IEnumerator TubeOut()
     {
-        float tubeYpos = tube.transform.localPosition.y;
-        float height = tubeYpos;
+        float height = tube.transform.localPosition.y;
 
         // The tube rises by 0.04 each frame up to y = 9. TubeIn lowers it to 4.7 and then opens
         // the hat.
@@ -574,8 +572,7 @@ public class C_torg_tutorial : MonoBehaviour {
 
     IEnumerator TubeIn()
     {
-        float tubeYpos = tube.transform.localPosition.y;
-        float height = tubeYpos;
+        float height = tube.transform.localPosition.y;
 
         while (height >= 4.7)
         {
@@ -608,20 +605,18 @@ public class C_torg_tutorial : MonoBehaviour {
 
     void ChangeColision(GameObject parent, bool modeContinuous)
     {
-        // contin is always true, so the else-if branch runs exactly when modeContinuous is true.
-        bool contin = true;
-        var rgs = parent.GetComponentsInChildren<Rigidbody2D>();
-        foreach(var item in rgs)
+        var bodies = parent.GetComponentsInChildren<Rigidbody2D>();
+        foreach(var body in bodies)
         {
             if (modeContinuous == false)
             {
-                item.collisionDetectionMode = CollisionDetectionMode2D.Discrete;
-                item.freezeRotation = true;
+                body.collisionDetectionMode = CollisionDetectionMode2D.Discrete;
+                body.freezeRotation = true;
             }
-            else if (modeContinuous == contin)
+            else
             {
-                item.collisionDetectionMode = CollisionDetectionMode2D.Continuous;
-                item.freezeRotation = false;
+                body.collisionDetectionMode = CollisionDetectionMode2D.Continuous;
+                body.freezeRotation = false;
             }
 
         }

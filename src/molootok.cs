@@ -48,21 +48,19 @@ public class molootok : MonoBehaviour {
     /// </summary>
     private void ChangeColision(GameObject parent, bool modeContinuous)
     {
-        bool continuous = true;
+        Rigidbody2D[] bodies = parent.GetComponentsInChildren<Rigidbody2D>();
 
-        Rigidbody2D[] rbs = parent.GetComponentsInChildren<Rigidbody2D>();
-
-        foreach (var item in rbs)
+        foreach (var body in bodies)
         {
             if (modeContinuous == false)
             {
-                item.collisionDetectionMode = CollisionDetectionMode2D.Discrete;
-                item.freezeRotation = true;
+                body.collisionDetectionMode = CollisionDetectionMode2D.Discrete;
+                body.freezeRotation = true;
             }
-            else if(modeContinuous == continuous)
+            else
             {
-                item.collisionDetectionMode = CollisionDetectionMode2D.Continuous;
-                item.freezeRotation = false;
+                body.collisionDetectionMode = CollisionDetectionMode2D.Continuous;
+                body.freezeRotation = false;
             }
         }
     }
