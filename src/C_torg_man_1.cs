@@ -72,7 +72,7 @@ public class C_torg_man_1 : MonoBehaviour {
     bool CR_running;
     bool destroySound;
     float yPos;
-    float test;
+    float progressStep;
     float fillBubles;
     //расстояние между объектами
     float dist;
@@ -114,7 +114,7 @@ public class C_torg_man_1 : MonoBehaviour {
         // Each cleared pair adds this share to the progress bar. For example, 10 pairs gives 0.1
         // per clear, so the bar reaches 1 on the last pair. It must run after candyPairsForFinish
         // is read and while that value is still above zero.
-        test = 1f / candyPairsForFinish;
+        progressStep = 1f / candyPairsForFinish;
         // The same split applied to the bubble lifetime. With 10 pairs, each clear adds 0.968, or
         // 9.68 in total.
         fillBubles = 9.68f / candyPairsForFinish;
@@ -697,7 +697,7 @@ public class C_torg_man_1 : MonoBehaviour {
 
     void LvlProgress() {
         bubles.Play();
-        progress.fillAmount = progress.fillAmount + test;
+        progress.fillAmount = progress.fillAmount + progressStep;
         bubles.startLifetime = bubles.startLifetime + fillBubles;
     }
 

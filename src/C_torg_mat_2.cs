@@ -413,21 +413,21 @@ public class C_torg_mat_2 : MonoBehaviour
             sobaka_kanfeta.transform.localPosition = new Vector3(Random.Range(-2, 2), Random.Range(-1, 2), 0);
             pig_kanfeta.transform.localPosition = new Vector3(Random.Range(-2, 2), Random.Range(-1, 2), 0);
 
-            GameObject onPart = Instantiate(peppa_kanfeta);
+            GameObject peppa = Instantiate(peppa_kanfeta);
             // Clone names like "…0(Clone)" become "…1", "…2", "…3". This only works if the
             // template name ends in "0"; otherwise the name keeps "(Clone)" and several copies can
             // share one name.
-            onPart.name = onPart.name.Replace("0(Clone)", "" + i);
-            GameObject onPart1 = Instantiate(enot_kanfeta);
-            onPart1.name = onPart1.name.Replace("0(Clone)", "" + i);
-            GameObject onPart2 = Instantiate(jiraf_kanfeta);
-            onPart2.name = onPart2.name.Replace("0(Clone)", "" + i);
-            GameObject onPart3 = Instantiate(kot_kanfeta);
-            onPart3.name = onPart3.name.Replace("0(Clone)", "" + i);
-            GameObject onPart4 = Instantiate(sobaka_kanfeta);
-            onPart4.name = onPart4.name.Replace("0(Clone)", "" + i);
-            GameObject onPart5 = Instantiate(pig_kanfeta);
-            onPart5.name = onPart5.name.Replace("0(Clone)", "" + i);
+            peppa.name = peppa.name.Replace("0(Clone)", "" + i);
+            GameObject enot = Instantiate(enot_kanfeta);
+            enot.name = enot.name.Replace("0(Clone)", "" + i);
+            GameObject jiraf = Instantiate(jiraf_kanfeta);
+            jiraf.name = jiraf.name.Replace("0(Clone)", "" + i);
+            GameObject kot = Instantiate(kot_kanfeta);
+            kot.name = kot.name.Replace("0(Clone)", "" + i);
+            GameObject sobaka = Instantiate(sobaka_kanfeta);
+            sobaka.name = sobaka.name.Replace("0(Clone)", "" + i);
+            GameObject pig = Instantiate(pig_kanfeta);
+            pig.name = pig.name.Replace("0(Clone)", "" + i);
             yield return null;
         }
     }

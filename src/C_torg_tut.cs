@@ -73,7 +73,7 @@ public class C_torg_tut : MonoBehaviour
     string[] soundArray = new string[5] {"hp-5", "|| 1.5", "hp-6", "|| 1.0", "hp-7"};
     float fillBubles;
     float yPos;
-    float test;
+    float progressStep;
     float dist;
     float multiplier = 0f;
     int delCandys = 0;
@@ -127,7 +127,7 @@ public class C_torg_tut : MonoBehaviour
         obj[2] = null;
         LoadCandys();
         InvokeRepeating("Reload", 5f, 6f);
-        test = 1f/12f;
+        progressStep = 1f/12f;
         fillBubles = 9.68f/candyPairsForFinish;
         Invoke("TutorialFirstStep", 2);
     }
@@ -670,9 +670,9 @@ public class C_torg_tut : MonoBehaviour
     IEnumerator StarFly(GameObject obj1, GameObject obj2, float overTime)
     {
         Vector3 posForSpawn = (obj1.transform.localPosition + obj2.transform.localPosition) / 2f;
-        GameObject sps = Instantiate(starToProgress);
-        sps.transform.position = posForSpawn;
-        sps.transform.DOLocalMove(star.transform.GetChild(1).transform.position, overTime).SetEase(Ease.InSine);
+        GameObject starToFly = Instantiate(starToProgress);
+        starToFly.transform.position = posForSpawn;
+        starToFly.transform.DOLocalMove(star.transform.GetChild(1).transform.position, overTime).SetEase(Ease.InSine);
 
         float startTime = Time.time;
         while (Time.time < startTime + overTime)
@@ -685,7 +685,7 @@ public class C_torg_tut : MonoBehaviour
         star.transform.DOScale(new Vector3(80f, 70f, 80f), 0.2f);
         yield return new WaitForSeconds(0.05f);
         star.transform.DOScale(new Vector3(80f, 80f, 80f), 0.2f);
-        Destroy(sps);
+        Destroy(starToFly);
         LvlProgress();
         yield return new WaitForSeconds(1f);
         starToProgressEffect.SetActive(false);
@@ -809,24 +809,24 @@ public class C_torg_tut : MonoBehaviour
     //Создание нужного числа групп сфер
     void RespawnCandysTut(int pairs)
     {
-        int i = 0;
+        int groupSize = 0;
         if (C_manager_kandi.Inst.hardMode)
         {
-            i = 3;
+            groupSize = 3;
         }
         else
         {
-            i = 2;
+            groupSize = 2;
         }
-        for (int ii = 0; ii < pairs; ii++)
+        for (int group = 0; group < pairs; group++)
         {
             // Random.Range with int bounds excludes the upper bound, so this picks indices 0–8.
             // candysSpawner1 must hold at least nine prefabs.
-            GameObject g = candysSpawner1[UnityEngine.Random.Range(0, 9)];
-            for (int j = 0; j < i; j++)
+            GameObject prefab = candysSpawner1[UnityEngine.Random.Range(0, 9)];
+            for (int j = 0; j < groupSize; j++)
             {
 
-                GameObject go = Instantiate(g);
+                GameObject go = Instantiate(prefab);
                 // Clones of the same prefab in one group get distinct names through j.
                 go.name = go.name.Replace("0(Clone)", string.Empty + j);
                 go.transform.parent = allCandys.transform;
@@ -880,7 +880,7 @@ public class C_torg_tut : MonoBehaviour
         obj[2] = null;
         help.transform.GetChild(0).GetComponent<Image>().fillAmount = 1;
         help.interactable = false;
-        int _i = 0;
+        int keyCount = 0;
         int sum = 0;
 
         for (int m = 0; m < forCheckPairRepeat.Length; m++)
@@ -920,7 +920,7 @@ public class C_torg_tut : MonoBehaviour
                                 // order. A key is kept only for a new triple, and triples past
                                 // the 100 rows of arrayForHelp3 are left out.
                                 int key = (Math.Min(i, k) * allCandys.transform.childCount + Math.Max(i, j)) * 3 * allCandys.transform.childCount + i + j + k;
-                                forCheckPairRepeat[_i] = key;
+                                forCheckPairRepeat[keyCount] = key;
 
                                 for (int m = 0; m < forCheckPairRepeat.Length; m++)
                                 {
@@ -932,7 +932,7 @@ public class C_torg_tut : MonoBehaviour
 
                                 if (sum <= 1 && arrayForHelpSize < arrayForHelp3.GetLength(0))
                                 {
-                                    _i++;
+                                    keyCount++;
                                     arrayForHelp3[arrayForHelpSize, 0] = allCandys.transform.GetChild(k).gameObject;
                                     arrayForHelp3[arrayForHelpSize, 1] = allCandys.transform.GetChild(j).gameObject;
                                     arrayForHelp3[arrayForHelpSize, 2] = allCandys.transform.GetChild(i).gameObject;
@@ -1278,13 +1278,13 @@ public class C_torg_tut : MonoBehaviour
     }
 
     /// <summary>
-    /// Each completed link adds 1/12 to the progress bar (test is set in Start), so twelve links
-    /// fill it. The bubble lifetime grows by 9.68 / candyPairsForFinish as measured at Start.
+    /// Each completed link adds 1/12 to the progress bar (progressStep is set in Start), so twelve
+    /// links fill it. The bubble lifetime grows by 9.68 / candyPairsForFinish as measured at Start.
     /// </summary>
     void LvlProgress()
     {
         bubles.Play();
-        progress.fillAmount += test;
+        progress.fillAmount += progressStep;
         bubles.startLifetime += fillBubles; 
     }
 
@@ -1522,35 +1522,35 @@ public class C_torg_tut : MonoBehaviour
                     break;
             }
         }
-        int hz = 0;
+        int addCandyCount = 0;
         for (int i = 0; i < 9; i++)
         {
-            hz = 0;
+            addCandyCount = 0;
             if (C_manager_kandi.Inst.hardMode)
             {
-                // The counter itself is not changed; hz counts the candies already spawned for
-                // this kind.
-                while ((candyTypeCount[i] + hz) % 3 != 0)
+                // The counter itself is not changed; addCandyCount counts the candies already
+                // spawned for this kind.
+                while ((candyTypeCount[i] + addCandyCount) % 3 != 0)
                 {
                     GameObject go = Instantiate(candysSpawner1[i]);
                     go.name = go.name.Replace("0(Clone)", string.Empty);
                     go.transform.parent = allCandys.transform;
                     go.transform.position = new Vector3(0f, 0f, 0f);
                     go.GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.None;
-                    hz += 1;
+                    addCandyCount += 1;
                     Debug.Log("resp");
                 }
             }
             else
             {
-                while ((candyTypeCount[i] + hz) % 2 != 0)
+                while ((candyTypeCount[i] + addCandyCount) % 2 != 0)
                 {
                     GameObject go = Instantiate(candysSpawner1[i]);
                     go.name = go.name.Replace("0(Clone)", string.Empty);
                     go.transform.parent = allCandys.transform;
                     go.transform.position = new Vector3(0f, 0f, 0f);
                     go.GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.None;
-                    hz += 1;
+                    addCandyCount += 1;
                     Debug.Log("resp");
                 }
             }

@@ -25,10 +25,10 @@ public class CandyBlocker : MonoBehaviour {
     void Start () {
 
         ///Start block corutine for each line
-        foreach (GameObject lines in line)
+        foreach (GameObject blockLine in line)
         {
             // Every line grows towards normalScale, whatever scale it was given in the editor.
-            StartCoroutine(BlockUnblock(lines.gameObject, buildTime, normalScale));
+            StartCoroutine(BlockUnblock(blockLine.gameObject, buildTime, normalScale));
         }
     }
    

@@ -102,7 +102,7 @@ public class CandyHelperScript : MonoBehaviour
         C_torg_man_1.Instance.obj[2] = null;
         gameObject.GetComponent<Button>().transform.GetChild(0).GetComponent<Image>().fillAmount = 1;
         gameObject.GetComponent<Button>().interactable = false;
-        int _i = 0;
+        int keyCount = 0;
         int sum = 0;
         // The repeat keys are cleared each run so triples found in an earlier hint do not suppress
         // new ones.
@@ -142,7 +142,7 @@ public class CandyHelperScript : MonoBehaviour
                                 // serve as the triple's key, so the same three candies found in
                                 // another order are counted once.
                                 int key = (System.Math.Min(i, k) * C_torg_man_1.Instance.allCandys.transform.childCount + System.Math.Max(i, j)) * 3 * C_torg_man_1.Instance.allCandys.transform.childCount + i + j + k;
-                                forCheckPairRepeat[_i] = key;
+                                forCheckPairRepeat[keyCount] = key;
                                 for (int g = 0; g < forCheckPairRepeat.Length; g++)
                                 {
                                     if (forCheckPairRepeat[g] == key)
@@ -156,7 +156,7 @@ public class CandyHelperScript : MonoBehaviour
                                 // are left out.
                                 if (sum <= 1 && arrayForHelpSize < arrayForHelp3.GetLength(0))
                                 {
-                                    _i++;
+                                    keyCount++;
                                     arrayForHelp3[arrayForHelpSize, 0] = C_torg_man_1.Instance.allCandys.transform.GetChild(k).gameObject;
                                     arrayForHelp3[arrayForHelpSize, 1] = C_torg_man_1.Instance.allCandys.transform.GetChild(j).gameObject;
                                     arrayForHelp3[arrayForHelpSize, 2] = C_torg_man_1.Instance.allCandys.transform.GetChild(i).gameObject;
@@ -267,25 +267,25 @@ public class CandyHelperScript : MonoBehaviour
     void HelpOn2()
     {
         // Picks a random stored set; sets can repeat across hints.
-        int hrjr = Random.Range(0, arrayForHelpSize);
+        int k = Random.Range(0, arrayForHelpSize);
 
         C_torg_man_1.Instance.obj[0] = null;
         C_torg_man_1.Instance.obj[1] = null;
 
         // Child 2 and child 1 fade in and back out, child 0 is lifted from grey to full colour and
         // stays, showing which candies to link.
-        StartCoroutine(AlphaColorFade(arrayForHelp2[hrjr, 0].transform.GetChild(2).gameObject, new Color(1f, 1f, 1f, 0f), new Color(1, 1, 1, 1), true, .3f, 0.9f, true));
-        StartCoroutine(AlphaColorFade(arrayForHelp2[hrjr, 1].transform.GetChild(2).gameObject, new Color(1f, 1f, 1f, 0f), new Color(1, 1, 1, 1), true, .3f, 0.9f, true));
+        StartCoroutine(AlphaColorFade(arrayForHelp2[k, 0].transform.GetChild(2).gameObject, new Color(1f, 1f, 1f, 0f), new Color(1, 1, 1, 1), true, .3f, 0.9f, true));
+        StartCoroutine(AlphaColorFade(arrayForHelp2[k, 1].transform.GetChild(2).gameObject, new Color(1f, 1f, 1f, 0f), new Color(1, 1, 1, 1), true, .3f, 0.9f, true));
 
-        StartCoroutine(AlphaColorFade(arrayForHelp2[hrjr, 0].transform.GetChild(1).gameObject, new Color(1f, 1f, 1f, 0f), new Color(1, 1, 1, 1), true, .3f, 0.7f, true));
-        StartCoroutine(AlphaColorFade(arrayForHelp2[hrjr, 1].transform.GetChild(1).gameObject, new Color(1f, 1f, 1f, 0f), new Color(1, 1, 1, 1), true, .3f, 0.7f, true));
+        StartCoroutine(AlphaColorFade(arrayForHelp2[k, 0].transform.GetChild(1).gameObject, new Color(1f, 1f, 1f, 0f), new Color(1, 1, 1, 1), true, .3f, 0.7f, true));
+        StartCoroutine(AlphaColorFade(arrayForHelp2[k, 1].transform.GetChild(1).gameObject, new Color(1f, 1f, 1f, 0f), new Color(1, 1, 1, 1), true, .3f, 0.7f, true));
 
-        StartCoroutine(AlphaColorFade(arrayForHelp2[hrjr, 0].gameObject.transform.GetChild(0).gameObject, new Color(0.25f, 0.25f, 0.25f, 1), new Color(1, 1, 1, 1), true, .3f, 0.7f, false));
-        StartCoroutine(AlphaColorFade(arrayForHelp2[hrjr, 1].gameObject.transform.GetChild(0).gameObject, new Color(0.25f, 0.25f, 0.25f, 1), new Color(1, 1, 1, 1), true, .3f, 0.7f, false));
+        StartCoroutine(AlphaColorFade(arrayForHelp2[k, 0].gameObject.transform.GetChild(0).gameObject, new Color(0.25f, 0.25f, 0.25f, 1), new Color(1, 1, 1, 1), true, .3f, 0.7f, false));
+        StartCoroutine(AlphaColorFade(arrayForHelp2[k, 1].gameObject.transform.GetChild(0).gameObject, new Color(0.25f, 0.25f, 0.25f, 1), new Color(1, 1, 1, 1), true, .3f, 0.7f, false));
 
         // Setting obj before LineRenderer draws the link line between the hinted candies.
-        C_torg_man_1.Instance.obj[0] = arrayForHelp2[hrjr, 0];
-        C_torg_man_1.Instance.obj[1] = arrayForHelp2[hrjr, 1];
+        C_torg_man_1.Instance.obj[0] = arrayForHelp2[k, 0];
+        C_torg_man_1.Instance.obj[1] = arrayForHelp2[k, 1];
 
      
 
@@ -294,26 +294,26 @@ public class CandyHelperScript : MonoBehaviour
 
     void HelpOn3()
     {
-        int hrjr = Random.Range(0, arrayForHelpSize);
+        int k = Random.Range(0, arrayForHelpSize);
         C_torg_man_1.Instance.obj[0] = null;
         C_torg_man_1.Instance.obj[1] = null;
         C_torg_man_1.Instance.obj[2] = null;
 
-        StartCoroutine(AlphaColorFade(arrayForHelp3[hrjr, 0].transform.GetChild(2).gameObject, new Color(1f, 1f, 1f, 0f), new Color(1, 1, 1, 1), true, .3f, 0.9f, true));
-        StartCoroutine(AlphaColorFade(arrayForHelp3[hrjr, 1].transform.GetChild(2).gameObject, new Color(1f, 1f, 1f, 0f), new Color(1, 1, 1, 1), true, .3f, 0.9f, true));
-        StartCoroutine(AlphaColorFade(arrayForHelp3[hrjr, 2].transform.GetChild(2).gameObject, new Color(1f, 1f, 1f, 0f), new Color(1, 1, 1, 1), true, .3f, 0.9f, true));
+        StartCoroutine(AlphaColorFade(arrayForHelp3[k, 0].transform.GetChild(2).gameObject, new Color(1f, 1f, 1f, 0f), new Color(1, 1, 1, 1), true, .3f, 0.9f, true));
+        StartCoroutine(AlphaColorFade(arrayForHelp3[k, 1].transform.GetChild(2).gameObject, new Color(1f, 1f, 1f, 0f), new Color(1, 1, 1, 1), true, .3f, 0.9f, true));
+        StartCoroutine(AlphaColorFade(arrayForHelp3[k, 2].transform.GetChild(2).gameObject, new Color(1f, 1f, 1f, 0f), new Color(1, 1, 1, 1), true, .3f, 0.9f, true));
 
-        StartCoroutine(AlphaColorFade(arrayForHelp3[hrjr, 0].transform.GetChild(1).gameObject, new Color(1f, 1f, 1f, 0f), new Color(1, 1, 1, 1), true, .3f, 0.7f, true));
-        StartCoroutine(AlphaColorFade(arrayForHelp3[hrjr, 1].transform.GetChild(1).gameObject, new Color(1f, 1f, 1f, 0f), new Color(1, 1, 1, 1), true, .3f, 0.7f, true));
-        StartCoroutine(AlphaColorFade(arrayForHelp3[hrjr, 2].transform.GetChild(1).gameObject, new Color(1f, 1f, 1f, 0f), new Color(1, 1, 1, 1), true, .3f, 0.7f, true));
+        StartCoroutine(AlphaColorFade(arrayForHelp3[k, 0].transform.GetChild(1).gameObject, new Color(1f, 1f, 1f, 0f), new Color(1, 1, 1, 1), true, .3f, 0.7f, true));
+        StartCoroutine(AlphaColorFade(arrayForHelp3[k, 1].transform.GetChild(1).gameObject, new Color(1f, 1f, 1f, 0f), new Color(1, 1, 1, 1), true, .3f, 0.7f, true));
+        StartCoroutine(AlphaColorFade(arrayForHelp3[k, 2].transform.GetChild(1).gameObject, new Color(1f, 1f, 1f, 0f), new Color(1, 1, 1, 1), true, .3f, 0.7f, true));
 
-        StartCoroutine(AlphaColorFade(arrayForHelp3[hrjr, 0].gameObject.transform.GetChild(0).gameObject, new Color(0.25f, 0.25f, 0.25f, 1), new Color(1, 1, 1, 1), true, .3f, 0.7f, false));
-        StartCoroutine(AlphaColorFade(arrayForHelp3[hrjr, 1].gameObject.transform.GetChild(0).gameObject, new Color(0.25f, 0.25f, 0.25f, 1), new Color(1, 1, 1, 1), true, .3f, 0.7f, false));
-        StartCoroutine(AlphaColorFade(arrayForHelp3[hrjr, 2].gameObject.transform.GetChild(0).gameObject, new Color(0.25f, 0.25f, 0.25f, 1), new Color(1, 1, 1, 1), true, .3f, 0.7f, false));
+        StartCoroutine(AlphaColorFade(arrayForHelp3[k, 0].gameObject.transform.GetChild(0).gameObject, new Color(0.25f, 0.25f, 0.25f, 1), new Color(1, 1, 1, 1), true, .3f, 0.7f, false));
+        StartCoroutine(AlphaColorFade(arrayForHelp3[k, 1].gameObject.transform.GetChild(0).gameObject, new Color(0.25f, 0.25f, 0.25f, 1), new Color(1, 1, 1, 1), true, .3f, 0.7f, false));
+        StartCoroutine(AlphaColorFade(arrayForHelp3[k, 2].gameObject.transform.GetChild(0).gameObject, new Color(0.25f, 0.25f, 0.25f, 1), new Color(1, 1, 1, 1), true, .3f, 0.7f, false));
 
-        C_torg_man_1.Instance.obj[0] = arrayForHelp3[hrjr, 0];
-        C_torg_man_1.Instance.obj[1] = arrayForHelp3[hrjr, 1];
-        C_torg_man_1.Instance.obj[2] = arrayForHelp3[hrjr, 2];
+        C_torg_man_1.Instance.obj[0] = arrayForHelp3[k, 0];
+        C_torg_man_1.Instance.obj[1] = arrayForHelp3[k, 1];
+        C_torg_man_1.Instance.obj[2] = arrayForHelp3[k, 2];
 
 
         C_torg_man_1.Instance.LineRenderer();

@@ -62,8 +62,8 @@ public class ChooseLocation : MonoBehaviour
     // sizaOfCandymat - размер колижена кандимата, candySliderCenter - шаг расстояния
     private float sizeOfCandimat, candiSliderCenter;
     // candymatMaxPos - позиция центра последнего кандимата, candymatCount - количество кандимат,
-    // k - счетчик открытых уровней 
-    private int candymatMaxPos, candymatCount, k = 0;
+    // openLvls - счетчик открытых уровней 
+    private int candymatMaxPos, candymatCount, openLvls = 0;
 
     [HideInInspector]
     public Sprite lvlRewerdSprite;
@@ -93,8 +93,8 @@ public class ChooseLocation : MonoBehaviour
 
         lvlCount.text = candymatCount.ToString();
 
-        // Each mode counts its own opened levels into k, so k must be filled before the start
-        // offset below is chosen.
+        // Each mode counts its own opened levels into openLvls, so openLvls must be filled before
+        // the start offset below is chosen.
         if (C_manager_kandi.Inst.hardMode)
         {
             SaveOpenLvlsHard();
@@ -114,21 +114,21 @@ public class ChooseLocation : MonoBehaviour
         // снаряжение начального смещения
 
 
-        if (k == 0)
+        if (openLvls == 0)
         {
             //едем в начало
-            StartCoroutine(MoveToTarget(new Vector3(0, 0, 0), new Vector3(k * (-6), 0, 0), 0.75f));
+            StartCoroutine(MoveToTarget(new Vector3(0, 0, 0), new Vector3(openLvls * (-6), 0, 0), 0.75f));
         }
         else
         {
             //Обработка перезапуска уровня
             if (C_manager_kandi.Inst.winLevel && C_manager_kandi.Inst.levelSecondPlay) // если выиграл после перезапуска
             {
-                // After the last level is won, k is one more than the lock count, which would
-                // point past the final level, so it steps back.
-                if (zamokArray.Length + 1 == k)
+                // After the last level is won, openLvls is one more than the lock count, which
+                // would point past the final level, so it steps back.
+                if (zamokArray.Length + 1 == openLvls)
                 {
-                    k -= 1;
+                    openLvls -= 1;
                 }
                 // A replayed win returns the row to the level that was replayed.
                 StartCoroutine(MoveToTarget(new Vector3(0, 0, 0), new Vector3((C_manager_kandi.Inst.lastOpenedCandymat - 1) * (-6), 0, 0), 0.75f));
@@ -142,15 +142,15 @@ public class ChooseLocation : MonoBehaviour
                 {
                     // After a first win the row stops one level back, on the level just beaten;
                     // Wir then moves it on to the newly unlocked one.
-                    StartCoroutine(MoveToTarget(new Vector3(0, 0, 0), new Vector3((k - 1) * (-6), 0, 0), 0.75f));
+                    StartCoroutine(MoveToTarget(new Vector3(0, 0, 0), new Vector3((openLvls - 1) * (-6), 0, 0), 0.75f));
                 }
                 else // стартуем с последнего открытого уровня
                 {
-                    if (zamokArray.Length + 1 == k)
+                    if (zamokArray.Length + 1 == openLvls)
                     {
-                        k -= 1;
+                        openLvls -= 1;
                     }
-                    StartCoroutine(MoveToTarget(new Vector3(0, 0, 0), new Vector3(k * (-6), 0, 0), 0.75f));
+                    StartCoroutine(MoveToTarget(new Vector3(0, 0, 0), new Vector3(openLvls * (-6), 0, 0), 0.75f));
                 }
             }
 
@@ -158,7 +158,7 @@ public class ChooseLocation : MonoBehaviour
         // Saving here writes to disk any changes from the loading step above.
         PlayerPrefs.Save();
 
-        if (k == 0)
+        if (openLvls == 0)
         {
             // The greeting plays only on a fresh start with no levels opened.
             AudioController.PlaySound("hp-28");
@@ -357,10 +357,10 @@ public class ChooseLocation : MonoBehaviour
         }
     }
 
-    private void OpenScene(string z)
+    private void OpenScene(string sceneName)
     {
         // Only names from Torg_mat_1 to Torg_mat_15 load a scene; any other name does nothing.
-        switch (z)
+        switch (sceneName)
         {
             case "Torg_mat_1":
                 SceneLoader.Instance.SwitchToScene(Scenes.Torg_mat_1);
@@ -435,18 +435,18 @@ public class ChooseLocation : MonoBehaviour
     }
 
 
-    IEnumerator Moove(float i, float j)
+    IEnumerator Moove(float targetX, float restX)
     {
         // Input is blocked during the snap and freed once it arrives.
         speak = true;
-        transform.DOLocalMove(new Vector3(i, 0, 0), 0.25f);
+        transform.DOLocalMove(new Vector3(targetX, 0, 0), 0.25f);
         // This waits for the exact target x; the tween's end value is what makes the loop finish.
-        while (transform.position.x != i)
+        while (transform.position.x != targetX)
         {
             yield return null;
         }
         // The new rest position becomes the base for the next drag.
-        delta_Pos = j;
+        delta_Pos = restX;
         speak = false;
 
     }
@@ -571,14 +571,14 @@ public class ChooseLocation : MonoBehaviour
 
     void SaveOpenLvlsHard()
     {
-        // f ends as the index of the last opened level that has a reward, so the reward animation
-        // plays on that level.
-        int f = 0;
+        // rewardIndex ends as the index of the last opened level that has a reward, so the reward
+        // animation plays on that level.
+        int rewardIndex = 0;
         for (int i = 1; i <= candymatCount; i++)
         {
             if (PlayerPrefs.GetInt("Torg_mat_" + i.ToString()) == 1)
             {
-                k++;
+                openLvls++;
                 // The last level has no lock, so its index equals the length of the lock array.
                 if (i - 1 != zamokArray.Length)
                 {
@@ -589,7 +589,7 @@ public class ChooseLocation : MonoBehaviour
                 {
                     rewardCandyArray[i - 1].SetActive(true);
                     rewardCandyArray[i - 1].GetComponent<Animator>().Play("candyWin", -1, UnityEngine.Random.Range(0f, 1f));
-                    f = i - 1;
+                    rewardIndex = i - 1;
                 }
                 if (i != candymatCount)
                 {
@@ -605,23 +605,23 @@ public class ChooseLocation : MonoBehaviour
         if (C_manager_kandi.Inst.winLevel && !C_manager_kandi.Inst.levelSecondPlay)
         {
             speak = true;
-            if (f != zamokArray.Length)
+            if (rewardIndex != zamokArray.Length)
             {
-                zamokArray[f].SetActive(true);
+                zamokArray[rewardIndex].SetActive(true);
             }
-            rewardCandyArray[f].SetActive(false);
-            StartCoroutine(Wir(5, f));
+            rewardCandyArray[rewardIndex].SetActive(false);
+            StartCoroutine(Wir(5, rewardIndex));
         }
     }
 
     void SaveOpenLvlsEasy()
     {
-        int f = 0;
+        int rewardIndex = 0;
         for (int i = 1; i <= candymatCount; i++)
         {
             if (PlayerPrefs.GetInt("Torg_mat_" + i.ToString() + "Easy") == 1) //если симпл мод на открывшемся уровне
             {
-                k++;
+                openLvls++;
                 if (i - 1 != zamokArray.Length)
                 {
                     zamokArray[i - 1].SetActive(false);
@@ -631,7 +631,7 @@ public class ChooseLocation : MonoBehaviour
                 {
                     rewardCandyArray[i - 1].SetActive(true);
                     rewardCandyArray[i - 1].GetComponent<Animator>().Play("candyWin", -1, UnityEngine.Random.Range(0f, 1f));
-                    f = i - 1;
+                    rewardIndex = i - 1;
                 }
                 if (i != candymatCount)
                 {
@@ -643,12 +643,12 @@ public class ChooseLocation : MonoBehaviour
         if (C_manager_kandi.Inst.winLevel && !C_manager_kandi.Inst.levelSecondPlay)
         {
             speak = true;
-            if (f != zamokArray.Length)
+            if (rewardIndex != zamokArray.Length)
             {
-                zamokArray[f].SetActive(true);
+                zamokArray[rewardIndex].SetActive(true);
             }
-            rewardCandyArray[f].SetActive(false);
-            StartCoroutine(Wir(5, f));
+            rewardCandyArray[rewardIndex].SetActive(false);
+            StartCoroutine(Wir(5, rewardIndex));
         }
     }
 
@@ -661,8 +661,9 @@ public class ChooseLocation : MonoBehaviour
         if (index != zamokArray.Length)
         {
 
-            // k already includes the new level, so this moves the row to the next locked level.
-            StartCoroutine(MoveToTarget(new Vector3(0, 0, 0), new Vector3(k * (-6), 0, 0), 0.75f));
+            // openLvls already includes the new level, so this moves the row to the next locked
+            // level.
+            StartCoroutine(MoveToTarget(new Vector3(0, 0, 0), new Vector3(openLvls * (-6), 0, 0), 0.75f));
             C_manager_kandi.Inst.newLvlOpen = true;
             yield return new WaitForSeconds(1);
             zamokArray[index].GetComponent<Animator>().SetTrigger("destr");
@@ -725,12 +726,12 @@ public class ChooseLocation : MonoBehaviour
 
     public void SpeakAfterEat()
     {
-        string[] z = new string[]{ "||0.9",string.Empty, "||0.1", "hp-34" };
+        string[] sounds = new string[]{ "||0.9",string.Empty, "||0.1", "hp-34" };
         // The upper bound is exclusive, so the first voice line is hp-31, hp-32 or hp-33.
-        int i = UnityEngine.Random.Range(31,34);
-        z[1] = "hp-" + i.ToString();
-        AudioController.PlaySound(z);
-        StartCoroutine(PeppaSpeak(1, AudioController.GetSoundsLength("hp-"+ i.ToString()) + AudioController.GetSoundsLength("hp-34")));
+        int line = UnityEngine.Random.Range(31,34);
+        sounds[1] = "hp-" + line.ToString();
+        AudioController.PlaySound(sounds);
+        StartCoroutine(PeppaSpeak(1, AudioController.GetSoundsLength("hp-"+ line.ToString()) + AudioController.GetSoundsLength("hp-34")));
     }
 
     public bool GetSpeak()
