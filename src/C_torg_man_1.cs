@@ -108,7 +108,7 @@ public class C_torg_man_1 : MonoBehaviour {
         obj[0] = null;
         obj[1] = null;
         obj[2] = null;
-        LoanCandys();
+        LoadCandys();
         InvokeRepeating("Reload", 10f, 8f);
         RespawnCandys(startSpawnCandysCount);
         // Each cleared pair adds this share to the progress bar. For example, 10 pairs gives 0.1
@@ -584,7 +584,7 @@ public class C_torg_man_1 : MonoBehaviour {
         // This is checked every 8 s after a 10 s delay. A refill happens only when too few candies
         // are left and the help is not active.
         if (allCandys.transform.childCount < minCandysCountForReload && !helpCandys.GetComponent<CandyHelperScript>().HelpActive()) {
-            LoanCandys();
+            LoadCandys();
         }
     }
 
@@ -652,7 +652,7 @@ public class C_torg_man_1 : MonoBehaviour {
     }
 
     //Спавним свечи
-    void LoanCandys() {
+    void LoadCandys() {
         GameButtonsOff(1, false);
         TubeIn();
     }

@@ -57,7 +57,7 @@ public class C_torg_mat_2 : MonoBehaviour
         obj_4 = null;
         razreshenei_na_tap = true;
         Physics2D.gravity = new Vector3(Input.acceleration.x, Input.acceleration.y, 0);
-        StartCoroutine("Fade");
+        StartCoroutine("SpawnCandys");
         
     }
 
@@ -240,9 +240,9 @@ public class C_torg_mat_2 : MonoBehaviour
             else
             {
                 // Deselecting matches by name, not by reference, so clones need distinct names;
-                // Fade gives each copy its loop index. Removing a middle candy shifts the later
-                // ones down so the slots stay filled from obj_1 with no gaps, without checking
-                // line of sight again.
+                // SpawnCandys gives each copy its loop index. Removing a middle candy shifts the
+                // later ones down so the slots stay filled from obj_1 with no gaps, without
+                // checking line of sight again.
                 if (obj_4 && obj_4.name == pers.name)
                 {
                     obj_4.GetComponent<konfeta_2>().f_videlil_fals();
@@ -402,7 +402,7 @@ public class C_torg_mat_2 : MonoBehaviour
     /// -1..1. The template is moved before each Instantiate, so each clone starts at the template's
     /// new position.
     /// </summary>
-    IEnumerator Fade()
+    IEnumerator SpawnCandys()
     {
         for (int i = 1; i < 4; i++)
         {

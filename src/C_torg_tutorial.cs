@@ -54,7 +54,7 @@ public class C_torg_tutorial : MonoBehaviour {
         obj[0] = null;
         obj[1] = null;
         obj[2] = null;
-        LoanCandys();
+        LoadCandys();
         if (C_manager_kandi.Inst.lastOpenedCandymat < 1)
         {
             AudioController.PlaySound(soundArray);
@@ -232,7 +232,7 @@ public class C_torg_tutorial : MonoBehaviour {
                                 C_Particl.Instance.f_Line_end_amim3(obj[0], obj[1], obj[2]);
                                 AudioController.PlaySound("MAGIC_SPELL");
                                 Invoke("DestroyRow", 0.5f);
-                                LoanCandys();
+                                LoadCandys();
                             }
                             else
                             {
@@ -246,7 +246,7 @@ public class C_torg_tutorial : MonoBehaviour {
                                     C_Particl.Instance.f_Line_end_amim3(obj[0], obj[1], obj[2]);
                                     AudioController.PlaySound("MAGIC_SPELL");
                                     Invoke("DestroyRow", 0.5f);
-                                    LoanCandys();
+                                    LoadCandys();
                                 }
                                 else
                                 {
@@ -373,7 +373,7 @@ public class C_torg_tutorial : MonoBehaviour {
                                 C_Particl.Instance.f_Line_end_amim2(obj[0], obj[1]);
                                 AudioController.PlaySound("MAGIC_SPELL");
                                 Invoke("DestroyRow", 0.5f);
-                                LoanCandys();
+                                LoadCandys();
                             }
                             else
                             {
@@ -675,7 +675,7 @@ public class C_torg_tutorial : MonoBehaviour {
         obj[2] = null;
     }
 
-    void LoanCandys()
+    void LoadCandys()
     {
         StartCoroutine(TubeIn());
     }
