@@ -1523,7 +1523,7 @@ public class C_torg_tut : MonoBehaviour
             }
         }
         int addCandyCount = 0;
-        for (int i = 0; i < 9; i++)
+        for (int i = 0; i < candyTypeCount.Length; i++)
         {
             addCandyCount = 0;
             if (C_manager_kandi.Inst.hardMode)

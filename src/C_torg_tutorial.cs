@@ -840,7 +840,7 @@ public class C_torg_tutorial : MonoBehaviour {
             }
         }
         int addCandyCount = 0;
-        for (int i = 0; i < 9; i++)
+        for (int i = 0; i < candyTypeCount.Length; i++)
         {
             addCandyCount = 0;
             if (C_manager_kandi.Inst.hardMode)
