@@ -854,7 +854,7 @@ public class C_torg_tut : MonoBehaviour
         AudioController.PlaySound("nizhniye_knopki");
         StartCoroutine(CandyConnectChekerCour());
         mix.transform.GetChild(0).GetComponent<Image>().fillAmount = 1;
-        mix.GetComponent<Button>().interactable = false;
+        mix.interactable = false;
     }
 
     /// <summary>
@@ -1274,7 +1274,7 @@ public class C_torg_tut : MonoBehaviour
 
         button.interactable = true;
         mix.transform.GetChild(0).GetComponent<Image>().fillAmount = 0;
-        mix.GetComponent<Button>().interactable = true;
+        mix.interactable = true;
     }
 
     /// <summary>

@@ -100,7 +100,7 @@ public class CandyHelperScript : MonoBehaviour
         C_torg_man_1.Instance.obj[0] = null;
         C_torg_man_1.Instance.obj[1] = null;
         C_torg_man_1.Instance.obj[2] = null;
-        gameObject.GetComponent<Button>().transform.GetChild(0).GetComponent<Image>().fillAmount = 1;
+        transform.GetChild(0).GetComponent<Image>().fillAmount = 1;
         gameObject.GetComponent<Button>().interactable = false;
         int keyCount = 0;
         int sum = 0;

@@ -508,8 +508,8 @@ public class ChooseLocation : MonoBehaviour
     private void ResizeColider()
     {
         // With 5 levels the width is 6.5 * 5 + 1 = 33.5 and the centre is 2.65 * 5 + 1 = 14.25.
-        slideBar.GetComponent<BoxCollider>().size = new Vector3(sizeOfCandimat * candymatCount + 1, 10.5f, 0);
-        slideBar.GetComponent<BoxCollider>().center = new Vector3(candiSliderCenter * candymatCount + 1, 0, 0);
+        slideBar.size = new Vector3(sizeOfCandimat * candymatCount + 1, 10.5f, 0);
+        slideBar.center = new Vector3(candiSliderCenter * candymatCount + 1, 0, 0);
     }
     // открытие нового уровня/завершившегося
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using FenveFen;
 
-using UnityEngine;
 using GoogleMobileAds.Api;
 using UnityEngine.Events;
 
