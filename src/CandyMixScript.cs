@@ -40,7 +40,7 @@ public class CandyMixScript : MonoBehaviour
             array[r] = tmp;
         }
 
-        //position, read before any candy moves
+        // The places are read before any candy moves, so each candy takes another's place.
         Vector3[] places = System.Array.ConvertAll(array, t => t.position);
         for (int i = 0; i < C_torg_man_1.Instance.allCandys.transform.childCount; i++)
         {

@@ -9,8 +9,8 @@ using UnityEngine.UI;
 public class ChooseLocation : MonoBehaviour
 {
     /// <summary>
-    /// Entries starting with "||" appear to be pauses between clips; the three sets differ only in
-    /// which voice lines follow each pause.
+    /// Entries starting with "||" are pauses between clips; the three sets differ only in which
+    /// voice lines follow each pause.
     /// </summary>
     string[] soundArray = { "||0.9", "hp-13", "||0.1", "hp-14", "||0.1", "hp-30" };
     string[] soundArray1 = { "||0.9", "hp-15", "||0.1", "hp-16"};
