@@ -600,18 +600,7 @@ public class ChooseLocation : MonoBehaviour
 
             }
         }
-        // After a new win, the lock and reward are put back so that Wir can play them being
-        // removed.
-        if (C_manager_kandi.Inst.winLevel && !C_manager_kandi.Inst.levelSecondPlay)
-        {
-            speak = true;
-            if (rewardIndex != zamokArray.Length)
-            {
-                zamokArray[rewardIndex].SetActive(true);
-            }
-            rewardCandyArray[rewardIndex].SetActive(false);
-            StartCoroutine(Wir(5, rewardIndex));
-        }
+        UnlockAfterWin(rewardIndex);
     }
 
     void SaveOpenLvlsEasy()
@@ -640,6 +629,14 @@ public class ChooseLocation : MonoBehaviour
 
             }
         }
+        UnlockAfterWin(rewardIndex);
+    }
+
+    /// <summary>
+    /// After a new win, the lock and reward are put back so that Wir can play them being removed.
+    /// </summary>
+    void UnlockAfterWin(int rewardIndex)
+    {
         if (C_manager_kandi.Inst.winLevel && !C_manager_kandi.Inst.levelSecondPlay)
         {
             speak = true;
