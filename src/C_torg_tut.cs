@@ -915,11 +915,10 @@ public class C_torg_tut : MonoBehaviour
                             
                             if ((ConnectAndDistanseCheck(k, i) && k != i && j != i) || (ConnectAndDistanseCheck(j, i) && k != i && j != i))
                             {
-                                // Triples are de-duplicated by a key made of their lowest and
-                                // highest index (k < j) and the sum of the three, the same in any
-                                // order. A key is kept only for a new triple, and triples past
-                                // the 100 rows of arrayForHelp3 are left out.
-                                int key = (Math.Min(i, k) * allCandys.transform.childCount + Math.Max(i, j)) * 3 * allCandys.transform.childCount + i + j + k;
+                                // Triples are de-duplicated by their key. A key is kept only for a
+                                // new triple, and triples past the 100 rows of arrayForHelp3 are
+                                // left out.
+                                int key = CandyHelperScript.TripleKey(i, j, k, allCandys.transform.childCount);
                                 forCheckPairRepeat[keyCount] = key;
 
                                 for (int m = 0; m < forCheckPairRepeat.Length; m++)

@@ -138,10 +138,7 @@ public class CandyHelperScript : MonoBehaviour
                             if ((ConnectAndDistanseCheck(k, i) && k != i && j != i) || (ConnectAndDistanseCheck(j, i) && k != i && j != i))
                             {
 
-                                // The lowest and highest index (k < j) with the sum of the three
-                                // serve as the triple's key, so the same three candies found in
-                                // another order are counted once.
-                                int key = (System.Math.Min(i, k) * C_torg_man_1.Instance.allCandys.transform.childCount + System.Math.Max(i, j)) * 3 * C_torg_man_1.Instance.allCandys.transform.childCount + i + j + k;
+                                int key = TripleKey(i, j, k, C_torg_man_1.Instance.allCandys.transform.childCount);
                                 forCheckPairRepeat[keyCount] = key;
                                 for (int g = 0; g < forCheckPairRepeat.Length; g++)
                                 {
@@ -262,6 +259,15 @@ public class CandyHelperScript : MonoBehaviour
         helpActive = false;
         // Physics is restored only after the whole hint sequence ends.
         FreezCandies(false);
+    }
+
+    /// <summary>
+    /// A triple's key, made of its lowest and highest index (k &lt; j) and the sum of the three, so
+    /// the same three candies give the same key in any order.
+    /// </summary>
+    internal static int TripleKey(int i, int j, int k, int candyCount)
+    {
+        return (System.Math.Min(i, k) * candyCount + System.Math.Max(i, j)) * 3 * candyCount + i + j + k;
     }
 
     void HelpOn2()
