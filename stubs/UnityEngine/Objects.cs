@@ -58,7 +58,7 @@ namespace UnityEngine
 
         /// <summary>The components of this type on active objects, in the order the objects were made.</summary>
         public static T[] FindObjectsOfType<T>() where T : Component =>
-            Runtime.objects.Where(g => g.activeInHierarchy && !g.isPrefab).SelectMany(g => g.components.OfType<T>()).Where(c => !c.destroyed).ToArray();
+            Runtime.SceneObjects.SelectMany(g => g.components.OfType<T>()).Where(c => !c.destroyed).ToArray();
     }
 
     public sealed class GameObject : Object
@@ -120,7 +120,7 @@ namespace UnityEngine
 
         /// <summary>The first active object with this name.</summary>
         public static GameObject Find(string name) =>
-            Runtime.objects.FirstOrDefault(g => g.name == name && !g.isPrefab && g.activeInHierarchy);
+            Runtime.SceneObjects.FirstOrDefault(g => g.name == name);
 
         public void SendMessage(string methodName) => Runtime.Send(this, methodName, null, true);
     }

@@ -213,10 +213,8 @@ namespace UnityEngine
         public static Vector2 gravity = new Vector2(0, -9.81f);
         static Dictionary<(Collider2D, Collider2D), bool> contacts = new Dictionary<(Collider2D, Collider2D), bool>();
 
-        static bool Live(Component c) => c && !c.gameObject.isPrefab && c.gameObject.activeInHierarchy;
-
         internal static List<Collider2D> Colliders() =>
-            Runtime.objects.Where(g => !g.isPrefab && g.activeInHierarchy)
+            Runtime.SceneObjects
                 .SelectMany(g => g.components.OfType<Collider2D>()).Where(c => c.enabled && !c.destroyed).ToList();
 
         /// <summary>The first enabled collider along the segment; its collider is null when none is met.</summary>
@@ -244,7 +242,7 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            foreach (var rb in Runtime.objects.Where(g => !g.isPrefab && g.activeInHierarchy)
+            foreach (var rb in Runtime.SceneObjects
                          .SelectMany(g => g.components.OfType<Rigidbody2D>()).Where(r => !r.destroyed).ToList())
             {
                 if (!rb.isKinematic)
@@ -273,7 +271,7 @@ namespace UnityEngine
                 }
             }
             foreach (var gone in contacts.Where(p => !now.ContainsKey(p.Key)).ToList())
-                if (Live(gone.Key.Item1) && Live(gone.Key.Item2)) Notify(gone.Key.Item1, gone.Key.Item2, gone.Value, "Exit2D");
+                if (Runtime.Live(gone.Key.Item1) && Runtime.Live(gone.Key.Item2)) Notify(gone.Key.Item1, gone.Key.Item2, gone.Value, "Exit2D");
             contacts = now;
             var solid = Colliders().Where(c => !c.isTrigger).ToList();
             var bodies = solid.Select(c => c.attachedRigidbody).ToArray();
@@ -350,7 +348,7 @@ namespace UnityEngine
         {
             Component best = null;
             float bestZ = float.MaxValue;
-            foreach (var g in Runtime.objects.Where(g => !g.isPrefab && g.activeInHierarchy))
+            foreach (var g in Runtime.SceneObjects)
             {
                 foreach (var c in g.components)
                 {

@@ -115,8 +115,8 @@ namespace UnityEngine
         {
             get
             {
-                foreach (var g in Runtime.objects)
-                    if (g.tag == "MainCamera" && !g.isPrefab && g.activeInHierarchy && g.GetComponent<Camera>() is Camera c && c.enabled) return c;
+                foreach (var g in Runtime.SceneObjects)
+                    if (g.tag == "MainCamera" && g.GetComponent<Camera>() is Camera c && c.enabled) return c;
                 return null;
             }
         }

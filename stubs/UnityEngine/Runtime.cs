@@ -65,7 +65,10 @@ namespace UnityEngine
                 if (mb && (!enabledOnly || mb.enabled)) Call(mb, name, arg);
         }
 
-        static bool Live(MonoBehaviour mb) => mb && !mb.gameObject.isPrefab && mb.gameObject.activeInHierarchy;
+        /// <summary>The objects in the scene: active, and not prefabs.</summary>
+        internal static IEnumerable<GameObject> SceneObjects => objects.Where(g => !g.isPrefab && g.activeInHierarchy);
+
+        internal static bool Live(Component c) => c && !c.gameObject.isPrefab && c.gameObject.activeInHierarchy;
 
         static void Awake(MonoBehaviour mb)
         {
