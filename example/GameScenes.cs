@@ -24,8 +24,7 @@ public static class GameScenes
         Host.RegisterScene("MainMenu", MainMenu);
         Host.RegisterScene("game_1", Intro);
         Host.RegisterScene("sliderScene", Slider);
-        Host.RegisterScene("Torg_mat_1", () => Machine(1));
-        for (int level = 2; level <= Levels; level++)
+        for (int level = 1; level <= Levels; level++)
         {
             int n = level;
             Host.RegisterScene("Torg_mat_" + n, () => Machine(n));
